@@ -1,0 +1,44 @@
+using UnityEngine;
+
+[System.Serializable]
+public class FadeObjectInandOut : MonoBehaviour {
+	
+	public float highestAlpha = 0.3f;
+	public float fadeTime = 0.5f;
+	
+	/// <summary>
+	/// Static, so every instance shares the renderer of whichever object ran Start last, and all of
+	/// them animate that one.
+	/// </summary>
+	public static MeshRenderer thisRenderer;
+	
+	
+	public virtual void  Start (){
+		thisRenderer = (MeshRenderer) gameObject.GetComponent(typeof(MeshRenderer));
+	}
+	
+	public virtual void  Update (){
+		
+		int a = 0;
+		Material[] tempArray = thisRenderer.materials;
+		int tempInt = tempArray.Length;
+		
+		while (a < tempInt){
+			
+			// Alpha ping-pongs between 0.1 and 0.1 plus highestAlpha, for example 0.1 to 0.4 with
+			// the defaults.
+			float tempFloat = .1f + Mathf.PingPong(Time.time * fadeTime, highestAlpha);
+			
+			Color tempColor = tempArray[a].color;
+				
+			tempColor.a = tempFloat;
+				
+			tempArray[a].color = tempColor;
+				
+			a++;
+		}
+		
+	}
+	
+	public virtual void Main (){}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class LevelSelect : MonoBehaviour {
+	public static MenuAndStats StatTrackerScript;
+
+	public void Start() { StatTrackerScript = (MenuAndStats)GameObject.Find("StatTracker").GetComponent("MenuAndStats"); }
+
+	public void SetStoryLevel() {
+		// Button names are 1-based level numbers; "3" sets storyLevel 2.
+		int number = UnityBuiltins.parseInt(EventSystem.current.currentSelectedGameObject.name) - 1;
+		print("Setting storyLevel to:" + number);
+		MenuAndStats.storyLevel = number;
+	}
+
+	/// <summary>
+	/// Loads only if the pressed level is at most one past the displayed current level.
+	/// </summary>
+	public void LoadLevel() { if(UnityBuiltins.parseInt(EventSystem.current.currentSelectedGameObject.name) <= (UnityBuiltins.parseInt(((Text)MenuAndStats.currentLevel.GetComponent(typeof(Text))).text) + 1)) StatTrackerScript.StartStoryGame(); }
+}
