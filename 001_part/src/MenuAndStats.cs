@@ -31,6 +31,8 @@ public class MenuAndStats : MonoBehaviour
 	public static TimerScript TimerScript2;
 	public static TimerScript TimerScript3;
 	public static UI UIScript;
+	// The level select scene's object whose Text shows the current story level.
+	public static GameObject currentLevel;
 	
 	public static DateTime lastFreeLife;
 	public static int timeSinceFreeLife;

@@ -1,0 +1,38 @@
+// Test helper: each test starts from the host's reset, its own PlayerPrefs folder and the game's
+// statics as they stood before any test ran, then the example's start.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+	static List<(FieldInfo field, object value)> statics;
+
+	public static void Start(bool mobile = false, string scene = "Splash")
+	{
+		Reset();
+		Program.Start(mobile, scene);
+	}
+
+	public static void Reset()
+	{
+		statics ??= typeof(MenuAndStats).Assembly.GetTypes().Where(t => t.Namespace == null && !t.IsGenericTypeDefinition)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+		foreach (var (field, value) in statics)
+			field.SetValue(null, value is IList list && list.GetType().IsGenericType ? Activator.CreateInstance(list.GetType()) : value is Array a ? a.Clone() : value);
+		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", folder);
+		Host.Reset();
+	}
+
+	/// <summary>Runs a command through the example's command loop and returns what it prints.</summary>
+	public static string Run(string command) => Program.Run(command);
+}
