@@ -14,6 +14,8 @@ static partial class Scenes
 	{
 		Host.RegisterScene("Splash", Splash);
 		Host.RegisterScene("Menu", Menu);
+		Host.RegisterScene("Level", Level);
+		Host.RegisterResource("Points", Host.Asset(Points));
 	}
 
 	static void Splash()
@@ -79,6 +81,16 @@ static partial class Scenes
 			"levelsLastScoreText", "levelsLastLevelText", "levelsLastComboText" })
 			typeof(MenuScript).GetField(field).SetValue(menu, Build.Label(char.ToUpper(field[0]) + field.Substring(1), menu.highScore.transform));
 		Build.Button("HighScoreBackButton", scores.transform, menu.HideHighScorePanel);
+	}
+
+	static GameObject Points()
+	{
+		GameObject points = Build.Ui("Points", null, typeof(Text), typeof(Points));
+		Points script = points.GetComponent<Points>();
+		script.distanceToPan = 1;
+		script.moveSpeed = 0.05f;
+		script.fadeSpeed = 0.05f;
+		return points;
 	}
 
 	/// <summary>The panels the Menu and a Level share: options, confirm, earn more lives, info and achievements.</summary>

@@ -229,7 +229,8 @@ namespace UnityEngine
 			if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; return false; }
 			switch (c.wait)
 			{
-				case Coroutine child: return child.done;
+				// A coroutine that had already ended when it was yielded still costs a frame.
+				case Coroutine child: return child.done && frame >= c.readyFrame;
 				case AsyncOperation op: return op.isDone;
 				case WaitForSeconds _: return frame >= c.readyFrame && Time.time >= c.resumeAt;
 				default: return frame >= c.readyFrame;
