@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -31,6 +32,27 @@ public static class Game
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", folder);
 		Host.Reset();
+	}
+
+	/// <summary>From the Menu's start button into a level, with the tutorial done unless asked for.</summary>
+	public static PuzzleMovement StartLevel(string button = "LevelsButton", bool mobile = false, bool tutorial = false)
+	{
+		Start(mobile);
+		if (!tutorial) PlayerPrefs.SetInt("CompletedTutorial", 1);
+		Run("press " + button);
+		Run("wait 1");
+		return GameObject.Find("MainPuzzle").GetComponent<PuzzleMovement>();
+	}
+
+	public static GamePieceScript Piece(string name) => GameObject.Find(name).GetComponent<GamePieceScript>();
+	public static Text Text(string name) => GameObject.Find(name).GetComponent<Text>();
+	public static float PanelX(string name) => GameObject.Find(name).transform.localPosition.x;
+
+	/// <summary>A known board: no colour anywhere but colour 1 on the face slot given, for the pieces named.</summary>
+	public static void Board(int slot, params string[] pieces)
+	{
+		foreach (GameObject p in PuzzleMovement.allPuzzleCubes) p.GetComponent<GamePieceScript>().orientation = new int[6];
+		foreach (string name in pieces) Piece(name).orientation[slot] = 1;
 	}
 
 	/// <summary>Runs a command through the example's command loop and returns what it prints.</summary>
