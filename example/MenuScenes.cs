@@ -15,6 +15,7 @@ static partial class Scenes
 		Host.RegisterScene("Splash", Splash);
 		Host.RegisterScene("Menu", Menu);
 		Host.RegisterScene("Level", Level);
+		Host.RegisterScene("LevelSelect", LevelSelect);
 		Host.RegisterResource("Points", Host.Asset(Points));
 	}
 
@@ -81,6 +82,19 @@ static partial class Scenes
 			"levelsLastScoreText", "levelsLastLevelText", "levelsLastComboText" })
 			typeof(MenuScript).GetField(field).SetValue(menu, Build.Label(char.ToUpper(field[0]) + field.Substring(1), menu.highScore.transform));
 		Build.Button("HighScoreBackButton", scores.transform, menu.HideHighScorePanel);
+	}
+
+	/// <summary>Buttons named 1 to 8, each setting the story level and then loading it, and the current level's Text.</summary>
+	static void LevelSelect()
+	{
+		Build.EventSystem();
+		LevelSelect select = Build.Ui("LevelSelectCanvas", null, typeof(LevelSelect)).GetComponent<LevelSelect>();
+		Build.Label("CurrentLevel", select.transform, "1");
+		for (int i = 1; i <= 8; i++)
+		{
+			Button button = Build.Button(i.ToString(), select.transform, select.SetStoryLevel);
+			button.onClick.AddListener(select.LoadLevel);
+		}
 	}
 
 	static GameObject Points()

@@ -76,7 +76,10 @@ public static class Program
 			default:
 				return "unknown command " + words[0] + "\n";
 		}
+		// A scene that has just loaded runs its first frame (its Starts) before the player can act in it.
+		string scene = Host.ActiveScene;
 		Host.RunFrames(1);
+		if (Host.ActiveScene != scene) Host.RunFrames(1);
 		return "";
 	}
 

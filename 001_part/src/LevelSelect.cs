@@ -7,7 +7,7 @@ using UnityScript.Lang;
 public class LevelSelect : MonoBehaviour {
 	public static MenuAndStats StatTrackerScript;
 
-	public void Start() { StatTrackerScript = (MenuAndStats)GameObject.Find("StatTracker").GetComponent("MenuAndStats"); }
+	public void Start() { StatTrackerScript = (MenuAndStats)GameObject.Find("StatTracker").GetComponent("MenuAndStats"); MenuAndStats.currentLevel = GameObject.Find("CurrentLevel"); }
 
 	public void SetStoryLevel() {
 		// Button names are 1-based level numbers; "3" sets storyLevel 2.

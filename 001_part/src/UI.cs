@@ -158,6 +158,8 @@ public class UI : MonoBehaviour {
             // as it is.
             if (MenuAndStats.levelNumber >= 6 && MenuAndStats.levelNumber < 12) { MenuAndStats.PuzzleSize = 4; }
             else if (MenuAndStats.levelNumber >= 12) { MenuAndStats.PuzzleSize = 5; }
+            // Story mode reads its level data at storyLevel, the 0-based index of the level reached.
+            if (MenuAndStats.gameMode == 3) { MenuAndStats.storyLevel = MenuAndStats.levelNumber - 1; }
             
             // Only modes 2 and 3 clear startingNewGame here, so the next scene continues the run
             // instead of starting fresh.

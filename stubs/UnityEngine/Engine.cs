@@ -55,6 +55,13 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Error(e.InnerException); return null; }
 		}
 
+		/// <summary>As in Unity, an exception from a listener is logged and the frame goes on.</summary>
+		internal static void Guard(Action action)
+		{
+			try { action(); }
+			catch (Exception e) { Error(e); }
+		}
+
 		internal static void Error(Exception e)
 		{
 			string text = e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace;
