@@ -31,6 +31,8 @@ static partial class Scenes
 		ui.bombButton = Build.Picture("BombButton", hud, ui.bombTextures[Random.Range(0, 3)]);
 		ui.bombButtonButton = ui.bombButton.gameObject.AddComponent<Button>();
 		ui.bombButtonText = Build.Label("BombButtonText", ui.bombButton.transform);
+		BombManager bombs = Build.Obj("BombManager", null, typeof(BombManager)).GetComponent<BombManager>();
+		ui.bombButtonButton.onClick.AddListener(() => bombs.ActivateBomb(ui.bombButton));
 		ui.optionsMenuParent = menu.optionsMenuPanel;
 		ui.confirmPromptParent = menu.confirmPromptPanel;
 		Build.Button("PauseButton", hud, () => menu.ShowPauseMenu(true));
@@ -75,6 +77,10 @@ static partial class Scenes
 			level.steelCube = Build.Obj("Core", null, typeof(MeshRenderer), typeof(BoxCollider));
 			level.plusSignParticle = Particle("PlusSignParticle");
 			level.randomizerParticle = Particle("RandomizerParticle");
+			bombs.areaBomb = Build.Obj("AreaBomb", null, typeof(BoxCollider), typeof(Rigidbody), typeof(AreaBomb));
+			bombs.areaBomb.layer = 2;
+			bombs.areaBomb.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+			bombs.areaBomb.GetComponent<AreaBomb>().explosionParticle = Particle("BombExplosion");
 			level.powerUp = Build.Obj("PowerUp", null, typeof(PowerUp));
 			PowerUp power = level.powerUp.GetComponent<PowerUp>();
 			power.tierOnePowerUp = new[] { Build.Texture("Timer"), Build.Texture("PlusSection") };

@@ -17,8 +17,12 @@ public class BombManager : MonoBehaviour {
     public static int bombVectorScale = 10;
     public static Vector3 startPoint;
 
-    public void Start()
+    public IEnumerator Start()
     {
+        // CreateNewLevel adds MainPuzzle's PuzzleMovement only after the cube is built, so the
+        // look-ups wait as UI.Start does.
+        yield return new WaitForSeconds(0.5f);
+        PuzzleMovement.bombManagerScript = this;
         puzzleMovementScript = GameObject.Find ("MainPuzzle").GetComponent ("PuzzleMovement") as PuzzleMovement;
         createNewLevelScript = Camera.main.GetComponent ("CreateNewLevel") as CreateNewLevel;
         UIScript = GameObject.Find ("UI_Canvas").GetComponent ("UI") as UI;

@@ -332,6 +332,7 @@ public class PuzzleMovement : MonoBehaviour
 								// mark the piece as touched, which blocks puzzle rotation.
 								if (touch.phase == TouchPhase.Ended)
 								{
+									AimAreaBomb(hit.collider.gameObject);
 									if (CheckCubeIsMoveable(hit.collider.gameObject))
 									{
 										MoveChosenCube(hit.collider.gameObject);
@@ -348,6 +349,7 @@ public class PuzzleMovement : MonoBehaviour
 								{
 									touchingPiece = true;
 									playerAction = true;
+									if (touch.phase == TouchPhase.Ended) AimAreaBomb(hit.collider.gameObject);
 								}
 							}
 							// A handled hit skips the drag reset below, so touching a piece never
@@ -403,6 +405,7 @@ public class PuzzleMovement : MonoBehaviour
 						if (hit.collider.gameObject.tag == "PuzzlePiece" || laserGunActive && (hit.collider.gameObject.tag == "SteelCube" || hit.collider.gameObject.tag == "BrickCube" || hit.collider.gameObject.tag == "BrokenBrickCube"))
 						{
 							playerAction = true;
+							AimAreaBomb(hit.collider.gameObject);
 						}
 					}
 					else
@@ -533,6 +536,19 @@ public class PuzzleMovement : MonoBehaviour
 			Destroy(cube.gameObject);
 		}
 		readyToShowGameOver = true;
+	}
+
+	/// <summary>
+	/// While the area bomb is armed, the piece or blocker hit becomes its target, and the bomb starts
+	/// on the line through it.
+	/// </summary>
+	public void AimAreaBomb(GameObject target)
+	{
+		if (laserGunActive)
+		{
+			currentBombTarget = target;
+			bombManagerScript.CreateAreaBomb(target.transform.position);
+		}
 	}
 
 	/// <summary>
