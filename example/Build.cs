@@ -49,6 +49,7 @@ static class Build
 	public static Slider Slider(string name, Transform parent, UnityAction<float> onChange)
 	{
 		Slider slider = Ui(name, parent, typeof(Slider)).GetComponent<Slider>();
+		slider.value = 1;
 		slider.onValueChanged.AddListener(onChange);
 		return slider;
 	}

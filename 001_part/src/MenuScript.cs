@@ -74,6 +74,7 @@ public class MenuScript : MonoBehaviour
 		
 		musicToggleImage = (Image)GameObject.Find("MusicToggleMute").GetComponent("Image");
 		soundToggleImage = (Image)GameObject.Find("SoundToggleMute").GetComponent("Image");
+		AudioManager.currentTrackNumber = (Text)GameObject.Find("TrackNumber").GetComponent("Text");
 	}
 	
 	public void Update()
