@@ -36,6 +36,7 @@ public class AdHandler : MonoBehaviour
 		
 		//Create the first instance of the ad
 		RequestInterstitialAd();
+		RequestRewardAd();
 		
 		//Get the MenuAndStats script
 		menuAndStatsScript = (MenuAndStats)GameObject.Find("StatTracker").GetComponent("MenuAndStats");
@@ -235,9 +236,10 @@ public class AdHandler : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// These reward callbacks are empty, so no reward ad ever sets rewardAdReady or rewardAdFailed.
+	/// A received reward ad marks rewardAdReady, a failed one rewardAdFailed, and a rewarded user
+	/// gets the reward.
 	/// </summary>
-	public virtual void rewardBasedAdReceivedEvent (){}
-	public virtual void rewardBasedAdFailedEvent ( string error ){}
-	public virtual void rewardBasedAdRewardedUserEvent ( string type, float amount ){}
+	public virtual void rewardBasedAdReceivedEvent (){ rewardAdReady = true; }
+	public virtual void rewardBasedAdFailedEvent ( string error ){ rewardAdFailed = true; }
+	public virtual void rewardBasedAdRewardedUserEvent ( string type, float amount ){ StartCoroutine(GiveAdReward()); }
 }

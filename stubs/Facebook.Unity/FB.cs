@@ -48,12 +48,15 @@ namespace Facebook.Unity
 		static int posts;
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
+		/// <summary>The description of the last link shared.</summary>
+		public static string sharedDescription { get; private set; }
 
 		internal static void Reset()
 		{
 			IsInitialized = false;
 			AccessToken.CurrentAccessToken = null;
 			storedScore = null;
+			sharedDescription = null;
 			posts = 0;
 		}
 
@@ -91,7 +94,8 @@ namespace Facebook.Unity
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			callback?.Invoke(new Result { PostId = PlayerId + "_" + ++posts, RawResult = contentDescription });
+			sharedDescription = contentDescription;
+			callback?.Invoke(new Result { PostId = PlayerId + "_" + ++posts });
 		}
 	}
 }
