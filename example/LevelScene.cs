@@ -25,6 +25,9 @@ static partial class Scenes
 		ui.comboCountText = Build.Label("ComboText", hud, "1.0x");
 		ui.levelNumberText = Build.Label("LevelNumber", hud, "1");
 		ui.timer = Build.Picture("Timer", hud);
+		TimerColorChange timerColour = ui.timer.gameObject.AddComponent<TimerColorChange>();
+		timerColour.colors = new[] { Color.green, Color.yellow, Color.red };
+		timerColour.changeTime = 0.5f;
 		ui.timerParent = ui.timer.gameObject;
 		ui.levelProgress = Build.Picture("LevelProgress", hud);
 		ui.bombTextures = Enumerable.Range(0, 4).Select(i => Build.Blank("Bomb" + i)).ToArray();

@@ -16,6 +16,9 @@ static partial class Scenes
 		Host.RegisterScene("Menu", Menu);
 		Host.RegisterScene("Level", Level);
 		Host.RegisterScene("LevelSelect", LevelSelect);
+		Host.RegisterScene("Loading", () => Build.Obj("LoadingScreen", null, typeof(LoadingScreen)));
+		Host.RegisterScene("LoadingProgress", LoadingProgress);
+		Host.RegisterScene("TweenSamples", TweenSamples);
 		Host.RegisterResource("Points", Host.Asset(Points));
 	}
 
@@ -95,6 +98,31 @@ static partial class Scenes
 			Button button = Build.Button(i.ToString(), select.transform, select.SetStoryLevel);
 			button.onClick.AddListener(select.LoadLevel);
 		}
+	}
+
+	/// <summary>The progress loading screen: percentage, ready, next and previous tip buttons, the tips and the level to load.</summary>
+	static void LoadingProgress()
+	{
+		Build.EventSystem();
+		TestLoadingScreen loading = Build.Obj("LoadingController", null, typeof(TestLoadingScreen)).GetComponent<TestLoadingScreen>();
+		Transform canvas = Build.Ui("LoadingCanvas", null).transform;
+		loading.levelToLoad = "Level";
+		loading.loadingPercentageText = Build.Label("LoadingPercentage", canvas, "0%");
+		loading.tipText = Build.Label("TipText", canvas);
+		loading.tips = new[] { "Slide pieces into the empty slot.", "Runs of three clear.", "Quick clears raise the multiplier.", "Bricks crack, then break." };
+		loading.readyButton = Build.Button("ReadyButton", canvas, loading.PressedReady).gameObject;
+		loading.readyButton.SetActive(false);
+		loading.nextButton = Build.Button("NextTipButton", canvas, () => loading.ChangeTipText(1)).gameObject;
+		loading.previousButton = Build.Button("PreviousTipButton", canvas, () => loading.ChangeTipText(-1)).gameObject;
+	}
+
+	/// <summary>The tween samples: one object moving, one turning, and the info labels.</summary>
+	static void TweenSamples()
+	{
+		Build.MainCamera().transform.position = new Vector3(0, 0, -10);
+		Build.Obj("MovingSample", null, typeof(MeshRenderer), typeof(MoveSample));
+		Build.Obj("RotatingSample", null, typeof(MeshRenderer), typeof(RotateSample)).transform.position = new Vector3(0, 2, 0);
+		Build.Obj("SampleInfo", null, typeof(SampleInfo));
 	}
 
 	static GameObject Points()

@@ -43,8 +43,12 @@ public static class Program
 		switch (words[0])
 		{
 			case "press":
-				if (!Host.Press(arg)) return "no button " + arg + "\n";
-				break;
+				string name = line.Trim().Substring(5).Trim();
+				if (Host.Press(name)) break;
+				if (!Host.GuiLabels.Contains(name)) return "no button " + name + "\n";
+				Host.PressGuiButton(name);
+				Host.RunFrames(1);
+				return Host.OpenedUrl != null ? "opened " + Host.OpenedUrl + "\n" : "";
 			case "slide":
 				if (words.Length < 3 || !Host.Slide(arg, float.Parse(words[2], CultureInfo.InvariantCulture))) return "no slider " + arg + "\n";
 				break;
