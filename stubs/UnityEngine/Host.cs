@@ -63,7 +63,6 @@ namespace UnityEngine
 			Input.mousePosition = position;
 			Input.mouseDown = down;
 			Input.mouseUp = up;
-			Input.mouseHeld = down || (Input.mouseHeld && !up);
 			Input.axes["Mouse X"] = axisX;
 			Input.axes["Mouse Y"] = axisY;
 		}
@@ -123,7 +122,6 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Application.targetFrameRate = -1;
 			Input.EndFrame();
-			Input.mouseHeld = false;
 			GUILayout.labels.Clear();
 			PlayerPrefs.Reload();
 			Random.InitState(seed);

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeScale = 1;
 		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount => Engine.frame;
 	}
 
 	public static class Application
@@ -88,7 +87,6 @@ namespace UnityEngine
 		static void Set(string key, object value) { Values[key] = value; dirty = true; }
 		static T Get<T>(string key, T fallback) => Values.TryGetValue(key, out object v) && v is T t ? t : fallback;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteAll() { Values.Clear(); dirty = true; }
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value);
@@ -119,7 +117,7 @@ namespace UnityEngine
 	{
 		internal static readonly HashSet<string> keys = new HashSet<string>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		internal static bool mouseDown, mouseUp, mouseHeld;
+		internal static bool mouseDown, mouseUp;
 		public static Vector3 mousePosition { get; internal set; }
 		public static Touch[] touches { get; internal set; } = new Touch[0];
 		public static int touchCount => touches.Length;
@@ -127,9 +125,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key.ToString().ToLowerInvariant());
 		public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
 		public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
-		public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
-		public static Touch GetTouch(int index) => touches[index];
 
 		internal static void EndFrame()
 		{
@@ -201,7 +197,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool useGravity = true;
-		public bool isKinematic;
 		/// <summary>Forces are only recorded.</summary>
 		public readonly List<Vector3> forces = new List<Vector3>();
 		public void AddExplosionForce(float force, Vector3 position, float radius) => forces.Add((transform.position - position).normalized * force);
@@ -308,7 +303,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material[] materials = { new Material() };
 		public Material material { get => materials[0]; set => materials[0] = value; }
 	}
@@ -326,7 +320,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 
