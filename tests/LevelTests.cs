@@ -188,4 +188,18 @@ public class LevelTests
 		Game.Run("wait 1");
 		Assert.True(GameObject.Find("Timer").GetComponent<Image>().fillAmount < 1);
 	}
+
+	[Fact]
+	public void RestartSpendsALifeAndStartsOverAndMenuLeavesTheLevel()
+	{
+		Game.StartLevel();
+		MenuAndStats.levelNumber = 4;
+		Game.Run("press PauseButton");
+		Game.Run("press RestartButton");
+		Game.Run("wait 1");
+		Assert.Equal(("Level", 4, 1), (Host.ActiveScene, PlayerPrefs.GetInt("LivesRemaining"), MenuAndStats.levelNumber));
+		Game.Run("press PauseButton");
+		Game.Run("press PauseMenuButton");
+		Assert.Equal(("Menu", 1f, ""), (Host.ActiveScene, Time.timeScale, MenuScript.activeMenuPanel));
+	}
 }

@@ -91,6 +91,24 @@ public class PowerUpTests
 	}
 
 	[Fact]
+	public void ClearingARandomizerScramblesTheWholeCubeAndShowsItsName()
+	{
+		Recentered();
+		GameObject trigger = GameObject.Find("2-3-3");
+		PowerUp power = Object.Instantiate(Camera.main.GetComponent<CreateNewLevel>().powerUp).GetComponent<PowerUp>();
+		power.transform.parent = trigger.transform;
+		power.AssignTierTwoPowerUp(0, 1);
+		Game.Board(FrontFace, "1-3-3", "2-3-3", "3-2-3");
+		string[] before = Orientations();
+		Game.Run("tap 3-2-3");
+		Game.Run("wait 1");
+		Image name = GameObject.Find("PowerUpName").GetComponent<Image>();
+		Assert.Equal((true, Camera.main.GetComponent<CreateNewLevel>().PowerUpNameTextures[2]), (name.enabled, name.sprite));
+		Game.Run("wait 3");
+		Assert.Equal(before.Length, Orientations().Where((o, i) => o != before[i]).Count());
+	}
+
+	[Fact]
 	public void TheTimerPowerUpAddsAQuarterButNeverPastFull()
 	{
 		Game.StartLevel();
