@@ -12,6 +12,13 @@ public class PowerUpTests
 	static UI Ui => GameObject.Find("UI_Canvas").GetComponent<UI>();
 	static string[] Orientations() => PuzzleMovement.allPuzzleCubes.Select(p => string.Join(",", p.GetComponent<GamePieceScript>().orientation)).ToArray();
 
+	static PowerUp PowerUpOn(string piece)
+	{
+		PowerUp power = Object.Instantiate(Camera.main.GetComponent<CreateNewLevel>().powerUp).GetComponent<PowerUp>();
+		power.transform.parent = GameObject.Find(piece).transform;
+		return power;
+	}
+
 	static PuzzleMovement Recentered()
 	{
 		PuzzleMovement puzzle = Game.StartLevel();
@@ -80,8 +87,7 @@ public class PowerUpTests
 		var tags = new HashSet<string>();
 		for (int i = 0; i < 20; i++)
 		{
-			PowerUp power = Object.Instantiate(Camera.main.GetComponent<CreateNewLevel>().powerUp).GetComponent<PowerUp>();
-			power.transform.parent = piece.transform;
+			PowerUp power = PowerUpOn("1-1-1");
 			power.AssignTexture(i % 2 == 0 ? 1 : 2, 3, 2);
 			tags.Add((i % 2 == 0 ? "1:" : "2:") + power.tag);
 			Assert.True(piece.panTexture);
@@ -94,10 +100,7 @@ public class PowerUpTests
 	public void ClearingARandomizerScramblesTheWholeCubeAndShowsItsName()
 	{
 		Recentered();
-		GameObject trigger = GameObject.Find("2-3-3");
-		PowerUp power = Object.Instantiate(Camera.main.GetComponent<CreateNewLevel>().powerUp).GetComponent<PowerUp>();
-		power.transform.parent = trigger.transform;
-		power.AssignTierTwoPowerUp(0, 1);
+		PowerUpOn("2-3-3").AssignTierTwoPowerUp(0, 1);
 		Game.Board(FrontFace, "1-3-3", "2-3-3", "3-2-3");
 		string[] before = Orientations();
 		Game.Run("tap 3-2-3");
@@ -127,10 +130,7 @@ public class PowerUpTests
 	public void ClearingAPlusSectionSpinsEveryPieceOnTheThreeLinesThroughIt()
 	{
 		Recentered();
-		GameObject trigger = GameObject.Find("2-3-3");
-		PowerUp power = Object.Instantiate(Camera.main.GetComponent<CreateNewLevel>().powerUp).GetComponent<PowerUp>();
-		power.transform.parent = trigger.transform;
-		power.AssignTierOnePowerUp(1);
+		PowerUpOn("2-3-3").AssignTierOnePowerUp(1);
 		Game.Board(FrontFace, "1-3-3", "2-3-3", "3-2-3");
 		Game.Run("tap 3-2-3");
 		Game.Run("wait 0.9");
