@@ -69,6 +69,8 @@ static partial class Scenes
 		level.powerUpNameFadeScript = level.powerUpName.gameObject.AddComponent<FadeOutObject>();
 		level.PowerUpNameTextures = new[] { Build.Blank("TimerName"), Build.Blank("PlusSectionName"), Build.Blank("RandomizerName") };
 		level.buildForMobile = mobile;
+		// The inspector's level data, kept past the last level in TestJSON.json: that last level again.
+		level.currentGameLevelData = new CreateNewLevel.GameSetting(8, 2200, 0.00042f, 7, 10, 5);
 
 		Host.Asset(() =>
 		{

@@ -44,6 +44,17 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void PastTheLastLevelInTheFileTheLastLevelPlaysAgain()
+	{
+		Game.Start();
+		PlayerPrefs.SetInt("CompletedTutorial", 1);
+		MenuAndStats.storyLevel = 8;
+		GameObject.Find("StatTracker").GetComponent<MenuAndStats>().StartStoryGame();
+		Game.Run("wait 1");
+		Assert.Equal((8, 2200, 5), (MenuAndStats.levelNumber, PuzzleMovement.levelScoreNeeded, MenuAndStats.PuzzleSize));
+	}
+
+	[Fact]
 	public void LimitedMovesStartsTheStoryModeAndSpendsALife()
 	{
 		Game.Start();
