@@ -97,11 +97,7 @@ static partial class Scenes
 
 	static Material[] Materials(int count) => Enumerable.Range(0, count).Select(i => new Material()).ToArray();
 
-	static GameObject Particle(string name)
-	{
-		GameObject particle = Build.Obj(name, null, typeof(ParticleSystem), typeof(DestroyParticle));
-		return particle;
-	}
+	static GameObject Particle(string name) => Build.Obj(name, null, typeof(ParticleSystem), typeof(DestroyParticle));
 
 	/// <summary>A puzzle piece: ten colours, nine assisted textures, three blocker and three frame
 	/// textures, eight power-up colours, seven materials (six sides, the frame last), a box, scale 0.5.</summary>

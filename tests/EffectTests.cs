@@ -145,7 +145,7 @@ public class EffectTests
 	public void CameraShakeShakesTheMainCameraAndPutsItBack()
 	{
 		Game.Reset();
-		Camera camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+		Camera camera = Build.MainCamera();
 		camera.transform.position = new Vector3(0, 0, -10);
 		Holder<CameraShake>();
 		var moved = new List<Vector3>();
@@ -160,17 +160,17 @@ public class EffectTests
 	public void TheRandomizerKeyScramblesEveryPiece()
 	{
 		Game.StartLevel();
-		string[] before = PuzzleMovement.allPuzzleCubes.Select(p => string.Join(",", p.GetComponent<GamePieceScript>().orientation)).ToArray();
+		string[] before = Game.Orientations();
 		Game.Run("key e");
 		Game.Run("wait 3");
-		Assert.All(PuzzleMovement.allPuzzleCubes.Select((p, i) => (p, i)), x => Assert.NotEqual(before[x.i], string.Join(",", x.p.GetComponent<GamePieceScript>().orientation)));
+		Assert.All(Game.Orientations().Zip(before), x => Assert.NotEqual(x.Second, x.First));
 	}
 
 	[Fact]
 	public void TheZoomKeysTakeTheCameraOutAndBack()
 	{
 		Game.Reset();
-		Camera camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+		Camera camera = Build.MainCamera();
 		camera.transform.position = new Vector3(0, 0, -10);
 		Holder<LevelComplete>();
 		Host.RunFrames(1);

@@ -48,6 +48,9 @@ public static class Game
 	public static Text Text(string name) => GameObject.Find(name).GetComponent<Text>();
 	public static float PanelX(string name) => GameObject.Find(name).transform.localPosition.x;
 
+	/// <summary>Every piece's side colours, in allPuzzleCubes order.</summary>
+	public static string[] Orientations() => PuzzleMovement.allPuzzleCubes.Select(p => string.Join(",", p.GetComponent<GamePieceScript>().orientation)).ToArray();
+
 	/// <summary>A known board: no colour anywhere but colour 1 on the face slot given, for the pieces named.</summary>
 	public static void Board(int slot, params string[] pieces)
 	{

@@ -10,7 +10,6 @@ public class PowerUpTests
 	const int FrontFace = 3;
 
 	static UI Ui => GameObject.Find("UI_Canvas").GetComponent<UI>();
-	static string[] Orientations() => PuzzleMovement.allPuzzleCubes.Select(p => string.Join(",", p.GetComponent<GamePieceScript>().orientation)).ToArray();
 
 	static PowerUp PowerUpOn(string piece)
 	{
@@ -33,11 +32,11 @@ public class PowerUpTests
 		Recentered();
 		Ui.bombButton.sprite = Ui.bombTextures[bomb];
 		Ui.timer.fillAmount = 0.5f;
-		string[] before = Orientations();
+		string[] before = Game.Orientations();
 		Game.Run("press BombButton");
 		if (bomb == 2) Game.Run("tap 2-2-3");
 		Game.Run("wait 3");
-		int rerolled = Orientations().Where((o, i) => o != before[i]).Count();
+		int rerolled = Game.Orientations().Where((o, i) => o != before[i]).Count();
 		if (bomb == 0) Assert.Equal(before.Length, rerolled);
 		if (bomb == 1) Assert.InRange(Ui.timer.fillAmount, 0.7f, 0.76f);
 		if (bomb == 2) Assert.Equal((5, 200), (rerolled, PuzzleMovement.currentScore));
@@ -102,13 +101,13 @@ public class PowerUpTests
 		Recentered();
 		PowerUpOn("2-3-3").AssignTierTwoPowerUp(0, 1);
 		Game.Board(FrontFace, "1-3-3", "2-3-3", "3-2-3");
-		string[] before = Orientations();
+		string[] before = Game.Orientations();
 		Game.Run("tap 3-2-3");
 		Game.Run("wait 1");
 		Image name = GameObject.Find("PowerUpName").GetComponent<Image>();
 		Assert.Equal((true, Camera.main.GetComponent<CreateNewLevel>().PowerUpNameTextures[2]), (name.enabled, name.sprite));
 		Game.Run("wait 3");
-		Assert.Equal(before.Length, Orientations().Where((o, i) => o != before[i]).Count());
+		Assert.Equal(before.Length, Game.Orientations().Where((o, i) => o != before[i]).Count());
 	}
 
 	[Fact]
