@@ -139,9 +139,10 @@ public class AdsAndFriendsTests
 	{
 		Game.Start();
 		PlayerPrefs.SetInt("LastGameMode", mode);
-		PlayerPrefs.SetInt(mode == 1 ? "HighScoreChallenge" : "HighLevelLevels", high);
+		PlayerPrefs.SetInt(mode == 1 ? "HighScoreChallenge" : "HighScoreLevels", high);
 		PlayerPrefs.SetInt(mode == 1 ? "LastGameScoreChallenge" : "LastGameScoreLevels", last);
-		PlayerPrefs.SetInt("LastGameLevelChallenge", 4);
+		PlayerPrefs.SetInt("HighLevelLevels", 900);
+		PlayerPrefs.SetInt("LastGameLevelLevels", 4);
 		Game.Run("press ShareButton");
 		Assert.StartsWith(message, FB.sharedDescription);
 	}

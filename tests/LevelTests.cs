@@ -159,6 +159,7 @@ public class LevelTests
 		string shown = Game.Run("show");
 		Assert.Contains("GameOverScore: Score: 45\n", shown);
 		Assert.Contains("GameOverCubes: Cubes Broken: 3\n", shown);
+		Assert.Contains("GameOverMultiplier: Max Multiplier: 1.1\n", shown);
 		Assert.Equal(45, PlayerPrefs.GetInt("HighScoreLevels"));
 		Assert.Equal(2, PlayerPrefs.GetInt("LastGameMode"));
 		Game.Run("press RetryButton");
@@ -166,6 +167,8 @@ public class LevelTests
 		Assert.Equal(4, PlayerPrefs.GetInt("LivesRemaining"));
 		Assert.Equal(OffScreen, Game.PanelX("GameOverPanel"));
 		Assert.Equal(1, Time.timeScale);
+		Game.Run("wait 75");
+		Assert.Contains("GameOverCubes: Cubes Broken: 0\n", Game.Run("show"));
 	}
 
 	[Fact]
@@ -192,12 +195,13 @@ public class LevelTests
 	[Fact]
 	public void RestartSpendsALifeAndStartsOverAndMenuLeavesTheLevel()
 	{
-		Game.StartLevel();
-		MenuAndStats.levelNumber = 4;
+		Game.StartLevel("ChallengeButton");
+		MenuAndStats.levelNumber = 8;
+		PuzzleMovement.levelColorCount = 7;
 		Game.Run("press PauseButton");
 		Game.Run("press RestartButton");
 		Game.Run("wait 1");
-		Assert.Equal(("Level", 4, 1), (Host.ActiveScene, PlayerPrefs.GetInt("LivesRemaining"), MenuAndStats.levelNumber));
+		Assert.Equal(("Level", 4, 1, 6), (Host.ActiveScene, PlayerPrefs.GetInt("LivesRemaining"), MenuAndStats.levelNumber, PuzzleMovement.levelColorCount));
 		Game.Run("press PauseButton");
 		Game.Run("press PauseMenuButton");
 		Assert.Equal(("Menu", 1f, ""), (Host.ActiveScene, Time.timeScale, MenuScript.activeMenuPanel));

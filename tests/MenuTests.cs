@@ -62,11 +62,17 @@ public class MenuTests
 		Game.Start();
 		PlayerPrefs.SetInt("HighScoreChallenge", 1234);
 		PlayerPrefs.SetFloat("HighComboChallenge", 2.4567f);
+		PlayerPrefs.SetInt("HighScoreLevels", 567);
+		PlayerPrefs.SetInt("LastGameLevelLevels", 3);
+		PlayerPrefs.SetFloat("LastGameComboLevels", 1.34f);
 		Game.Run("press HighScoresButton");
 		Game.Run("wait 0.5");
 		string shown = Game.Run("show");
 		Assert.Contains("ChallengeHighScoreText: Score: 1234\n", shown);
 		Assert.Contains("ChallengeHighComboText: Max Multiplier: 2.5\n", shown);
+		Assert.Contains("LevelsHighScoreText: Score: 567\n", shown);
+		Assert.Contains("LevelsLastLevelText: Level: 3\n", shown);
+		Assert.Contains("LevelsLastComboText: Max Multiplier: 1.3\n", shown);
 		Assert.Null(GameObject.Find("ChallengeButton"));
 		Game.Run("press StatsTabButton");
 		Assert.Null(GameObject.Find("HighScores"));

@@ -53,6 +53,8 @@ public class ScoringRuleTests
 		puzzle.UpdateScore(three, 2);
 		Assert.Equal(45 + 40 + 60 + 80, PuzzleMovement.currentScore);
 		Assert.Equal("Score: 225", Game.Text("ScoreText").text);
+		Transform floating = GameObject.Find("World_Canvas").transform;
+		Assert.Equal("180", floating.GetChild(floating.childCount - 1).GetComponent<UnityEngine.UI.Text>().text);
 	}
 
 	[Fact]
@@ -95,8 +97,8 @@ public class ScoringRuleTests
 		Assert.Equal((level + 1).ToString(), Game.Text("LevelNumber").text);
 	}
 
-	[Theory, InlineData(1, "HighScoreChallenge", "LastGameScoreChallenge"), InlineData(2, "HighScoreLevels", "LastGameScoreLevels")]
-	public void NewHighScoresAreSavedUnderTheModesKeysAndTheLastGameAlways(int mode, string high, string last)
+	[Theory, InlineData(1, "Challenge", "Levels"), InlineData(2, "Levels", "Challenge")]
+	public void NewHighScoresAreSavedUnderTheModesKeysAndTheLastGameAlways(int mode, string keys, string otherKeys)
 	{
 		PuzzleMovement puzzle = Game.StartLevel();
 		MenuAndStats.gameMode = mode;
@@ -106,9 +108,10 @@ public class ScoringRuleTests
 		PuzzleMovement.currentScore = 60;
 		MenuAndStats.cubeCount = 3;
 		puzzle.CheckNewHighScore();
-		Assert.Equal(100, PlayerPrefs.GetInt(high));
-		Assert.Equal(60, PlayerPrefs.GetInt(last));
-		Assert.Equal(7, PlayerPrefs.GetInt("HighCubeCountChallenge"));
-		Assert.Equal(3, PlayerPrefs.GetInt("LastGameCubeCountChallenge"));
+		Assert.Equal(100, PlayerPrefs.GetInt("HighScore" + keys));
+		Assert.Equal(60, PlayerPrefs.GetInt("LastGameScore" + keys));
+		Assert.Equal(7, PlayerPrefs.GetInt("HighCubeCount" + keys));
+		Assert.Equal(3, PlayerPrefs.GetInt("LastGameCubeCount" + keys));
+		Assert.False(PlayerPrefs.HasKey("HighCubeCount" + otherKeys) || PlayerPrefs.HasKey("LastGameCubeCount" + otherKeys));
 	}
 }

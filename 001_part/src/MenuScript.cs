@@ -342,6 +342,14 @@ public class MenuScript : MonoBehaviour
 			challengeLastCubeCountText.text = "Cubes Broken: " + PlayerPrefs.GetInt("LastGameCubeCountChallenge");
 			challengeLastComboText.text = "Max Multiplier: " + Math.Round(PlayerPrefs.GetFloat("LastGameComboChallenge"), 1);
 			
+			levelsHighScoreText.text = "Score: " + PlayerPrefs.GetInt("HighScoreLevels");
+			levelsHighLevelText.text = "Level: " + PlayerPrefs.GetInt("HighLevelLevels");
+			levelsHighComboText.text = "Max Multiplier: " + Math.Round(PlayerPrefs.GetFloat("HighComboLevels"), 1);
+			
+			levelsLastScoreText.text = "Score: " + PlayerPrefs.GetInt("LastGameScoreLevels");
+			levelsLastLevelText.text = "Level: " + PlayerPrefs.GetInt("LastGameLevelLevels");
+			levelsLastComboText.text = "Max Multiplier: " + Math.Round(PlayerPrefs.GetFloat("LastGameComboLevels"), 1);
+			
 			iTween.MoveTo(highScorePanel.gameObject, iTween.Hash("x", menuPanelOnScreenPosition.x, "time", menuAnimationSpeed, "easetype", "linear", "islocal", true, "ignoretimescale", true));
 		}
 	}

@@ -200,12 +200,12 @@ public class PuzzleMovement : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("HighScoreLevels", currentScore);
 				}
-				if (MenuAndStats.cubeCount > PlayerPrefs.GetInt("HighCubeCountChallenge"))
+				if (MenuAndStats.cubeCount > PlayerPrefs.GetInt("HighCubeCountLevels"))
 				{
-					PlayerPrefs.SetInt("HighCubeCountChallenge", MenuAndStats.cubeCount);
+					PlayerPrefs.SetInt("HighCubeCountLevels", MenuAndStats.cubeCount);
 				}
 				PlayerPrefs.SetInt("LastGameScoreLevels", currentScore);
-				PlayerPrefs.SetInt("LastGameCubeCountChallenge", MenuAndStats.cubeCount);
+				PlayerPrefs.SetInt("LastGameCubeCountLevels", MenuAndStats.cubeCount);
 			}
 		}
 	}
@@ -243,9 +243,7 @@ public class PuzzleMovement : MonoBehaviour
 							MenuAndStats.gameOver = true;
 							menuScript.GameOverScore.text = "Score: " + currentScore;
 							menuScript.GameOverCubes.text = "Cubes Broken: " + MenuAndStats.cubeCount;
-							// The max multiplier always comes from the Challenge key, whatever the
-							// game mode.
-							menuScript.GameOverMultiplier.text = "Max Multiplier: " + Math.Round(PlayerPrefs.GetFloat("LastGameComboChallenge"), 1);
+							menuScript.GameOverMultiplier.text = "Max Multiplier: " + Math.Round(PlayerPrefs.GetFloat(MenuAndStats.gameMode == 2 ? "LastGameComboLevels" : "LastGameComboChallenge"), 1);
 							if (MenuAndStats.gameMode == 1)
 							{
 								PlayerPrefs.SetInt("LastGameMode", 1);
@@ -739,9 +737,7 @@ public class PuzzleMovement : MonoBehaviour
 			spawnPoints.transform.position = new Vector3(spawnPoints.transform.position.x, spawnPoints.transform.position.y, -4);
 			spawnPoints.transform.SetParent(pointsCanvas.transform);
 			newPoints = spawnPoints.GetComponent("Points") as Points;
-			// comboCount is already part of scoreToShow, so the floating number is scaled by the
-			// combo a second time and can differ from what was added to the score.
-			newPoints.PositionPoints((int)(scoreToShow * comboCount));
+			newPoints.PositionPoints(scoreToShow);
 		}
 	}
 
@@ -989,6 +985,8 @@ public class PuzzleMovement : MonoBehaviour
 		MenuAndStats.levelNumber = 1;
 		currentScore = 0;
 		cubesBroken = 0;
+		MenuAndStats.cubeCount = 0;
+		levelColorCount = 6;
 		if (MenuAndStats.gameMode == 1)
 		{
 			statTrackingScript.StartEndlessGame();
@@ -1022,6 +1020,7 @@ public class PuzzleMovement : MonoBehaviour
 		comboCount = 1;
 		currentScore = 0;
 		cubesBroken = 0;
+		MenuAndStats.cubeCount = 0;
 		draggingFinger = false;
 		levelScoreNeeded = 500;
 		MenuAndStats.levelNumber = 1;

@@ -224,11 +224,11 @@ public class FacebookManager : MonoBehaviour {
             }
         }
         else if (PlayerPrefs.GetInt("LastGameMode") == 2) {
-            if (PlayerPrefs.GetInt("HighLevelLevels") <= PlayerPrefs.GetInt("LastGameScoreLevels")) {
+            if (PlayerPrefs.GetInt("HighScoreLevels") <= PlayerPrefs.GetInt("LastGameScoreLevels")) {
                 messageText = "I just got a new high score of " + PlayerPrefs.GetInt("LastGameScoreLevels") + " while playing Level Mode in Kubit. Can you beat my score?";
             }
             else {
-                messageText = "I just scored " + PlayerPrefs.GetInt("LastGameScoreLevels") + " and got to level " + PlayerPrefs.GetInt("LastGameLevelChallenge") + "  while playing Level Mode in Kubit. Beat that!!!";
+                messageText = "I just scored " + PlayerPrefs.GetInt("LastGameScoreLevels") + " and got to level " + PlayerPrefs.GetInt("LastGameLevelLevels") + "  while playing Level Mode in Kubit. Beat that!!!";
             }
 
         }
