@@ -27,6 +27,8 @@ public static class Program
 	{
 		Scenes.mobile = mobile;
 		Scenes.Register();
+		// The Splash's kept objects (StatTracker, AudioManager, AdHandler) exist in every scene after it.
+		if (firstScene != "Splash") Host.LoadScene("Splash");
 		Host.LoadScene(firstScene);
 		Host.RunFrames(2);
 	}

@@ -13,12 +13,14 @@ public class EffectTests
 	[Fact]
 	public void TheLoadingScreenLoadsTheLevelAfterASecondAndAQuarter()
 	{
-		Game.Start();
-		SceneManager.LoadScene("Loading");
+		Game.Start(scene: "Loading");
 		Game.Run("wait 1.1");
 		Assert.Equal("Loading", Host.ActiveScene);
 		Game.Run("wait 0.3");
 		Assert.Equal("Level", Host.ActiveScene);
+		Game.Run("wait 1");
+		Assert.NotNull(GameObject.Find("MainPuzzle"));
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -34,11 +36,11 @@ public class EffectTests
 		Assert.NotNull(GameObject.Find("ReadyButton"));
 		TestLoadingScreen loading = GameObject.Find("LoadingController").GetComponent<TestLoadingScreen>();
 		var tips = new HashSet<string>();
-		for (int i = 0; i < 6; i++) { Game.Run("press NextTipButton"); tips.Add(loading.tipText.text); }
-		Assert.Equal(loading.tips.Take(3).OrderBy(t => t), tips.OrderBy(t => t));
+		for (int i = 0; i < 2 * loading.tips.Length; i++) { Game.Run("press NextTipButton"); tips.Add(loading.tipText.text); }
+		Assert.Equal(loading.tips.OrderBy(t => t), tips.OrderBy(t => t));
 		while (loading.tipText.text != loading.tips[0]) Game.Run("press NextTipButton");
 		Game.Run("press PreviousTipButton");
-		Assert.Equal(loading.tips[2], loading.tipText.text);
+		Assert.Equal(loading.tips.Last(), loading.tipText.text);
 		Assert.Equal("LoadingProgress", Host.ActiveScene);
 		Game.Run("press ReadyButton");
 		Game.Run("wait 0.1");

@@ -31,6 +31,14 @@ public class StoryTests
 		Game.Run("wait 1");
 		Assert.Equal(500, PuzzleMovement.levelScoreNeeded);
 		Assert.Equal("2", Game.Text("LevelNumber").text);
+		Game.Run("wait 2");
+		string shown = Game.Run("show");
+		Assert.Contains("ScoreText: Score: 0\n", shown);
+		Assert.Contains("LevelCompleteText: \n", shown);
+		Game.Run("key escape");
+		Game.Run("key escape");
+		Game.Run("key escape");
+		Assert.Equal("Pause", MenuScript.activeMenuPanel);
 	}
 
 	[Theory, InlineData("2", "Level"), InlineData("3", "LevelSelect")]
@@ -52,6 +60,24 @@ public class StoryTests
 		GameObject.Find("StatTracker").GetComponent<MenuAndStats>().StartStoryGame();
 		Game.Run("wait 1");
 		Assert.Equal((8, 2200, 5), (MenuAndStats.levelNumber, PuzzleMovement.levelScoreNeeded, MenuAndStats.PuzzleSize));
+	}
+
+	[Fact]
+	public void AStoryGameAfterAGameOverPausesAndRestartReplaysItsLevelForALife()
+	{
+		Game.Start();
+		PlayerPrefs.SetInt("CompletedTutorial", 1);
+		PuzzleMovement.gameOver = MenuAndStats.gameOver = PuzzleMovement.breakingPuzzle = PuzzleMovement.readyToShowGameOver = true;
+		MenuAndStats.storyLevel = 2;
+		GameObject.Find("StatTracker").GetComponent<MenuAndStats>().StartStoryGame();
+		Game.Run("wait 1");
+		Game.Run("key escape");
+		Game.Run("wait 0.5");
+		Assert.Equal((0f, "Pause", 0f), (Time.timeScale, MenuScript.activeMenuPanel, Game.PanelX("PausePanel")));
+		Game.Run("press RestartButton");
+		Game.Run("wait 1");
+		Assert.Equal((1f, 4, 3, 700), (Time.timeScale, PlayerPrefs.GetInt("LivesRemaining"), MenuAndStats.levelNumber, PuzzleMovement.levelScoreNeeded));
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

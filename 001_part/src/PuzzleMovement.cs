@@ -111,10 +111,16 @@ public class PuzzleMovement : MonoBehaviour
 
 	public void Start()
 	{
-		// Mode 3 keeps its statics between loads, so progress carries over to the next level.
+		// Mode 3 keeps the level data that CreateNewLevel set; only the ended game's flags and score are cleared.
 		if (MenuAndStats.gameMode != 3)
 		{
 			ResetVariables();
+		}
+		else
+		{
+			isGameActive = false;
+			currentScore = 0;
+			ClearGameOverFlags();
 		}
 		Time.timeScale = 1;
 		timeSinceLastMatch = Time.time;
@@ -997,6 +1003,13 @@ public class PuzzleMovement : MonoBehaviour
 			{
 				statTrackingScript.StartTimedGame();
 			}
+			else
+			{
+				if (MenuAndStats.gameMode == 3)
+				{
+					statTrackingScript.StartStoryGame();
+				}
+			}
 		}
 	}
 
@@ -1032,6 +1045,11 @@ public class PuzzleMovement : MonoBehaviour
 		timeSinceLastMatch = 0;
 		timerDecrement = 0.00028f;
 		usingBomb = false;
+		ClearGameOverFlags();
+	}
+
+	public void ClearGameOverFlags()
+	{
 		gameOver = false;
 		MenuAndStats.gameOver = false;
 		MenuScript.levelComplete = false;

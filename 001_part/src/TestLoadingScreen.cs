@@ -26,9 +26,7 @@ public class TestLoadingScreen : MonoBehaviour
 		DontDestroyOnLoad(this);
 		
 		//Show a random tip
-		currentTip = Random.Range(1, tips.Length);
-		// Tips are picked as 1-based indexes; Random.Range with ints excludes the top, so the last
-		// tip is never shown.
+		currentTip = Random.Range(1, tips.Length + 1);
 		tipText.text = tips[currentTip - 1];
 		
 		print("Loading...");
@@ -78,14 +76,12 @@ public class TestLoadingScreen : MonoBehaviour
 	public virtual void ChangeTipText(int direction) {
 		if(direction < 0) {
 			if(currentTip == 1){
-				// Going back from the first tip wraps to index tips.Length - 1, the same range the
-				// random pick uses.
-				currentTip = tips.Length - 1;
+				currentTip = tips.Length;
 			}else{
 				currentTip --;
 			}
 		}else if(direction > 0) {
-			if(currentTip == tips.Length - 1){
+			if(currentTip == tips.Length){
 				currentTip = 1;
 			}else{
 				currentTip ++;
