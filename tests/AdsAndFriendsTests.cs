@@ -79,6 +79,21 @@ public class AdsAndFriendsTests
 	}
 
 	[Fact]
+	public void TheRetryAfterARewardAdShowsNoInterstitial()
+	{
+		Game.StartLevel();
+		PlayerPrefs.SetInt("LivesRemaining", MenuAndStats.livesRemaining = 0);
+		UI ui = GameObject.Find("UI_Canvas").GetComponent<UI>();
+		ui.Retry();
+		Game.Run("wait 0.5");
+		Game.Run("press WatchAdButton");
+		Game.Run("wait 2");
+		int requests = AdMob.requests;
+		ui.Retry();
+		Assert.Equal((requests, 0), (AdMob.requests, PlayerPrefs.GetInt("LivesRemaining")));
+	}
+
+	[Fact]
 	public void AFailedLoadAsksAgainAfterTenSeconds()
 	{
 		Game.Start();

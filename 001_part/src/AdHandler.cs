@@ -121,6 +121,7 @@ public class AdHandler : MonoBehaviour
 		
 		//show the reward ad
 		Prime31.AdMob.showRewardBasedAd();
+		playedRewardAd = true;
 		
 		//Store the name of the current level
 		thisLevel = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

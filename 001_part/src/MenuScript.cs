@@ -94,6 +94,7 @@ public class MenuScript : MonoBehaviour
 				if (optionsMenuPanel.transform.localPosition.x > menuPanelOnScreenPosition.x &&
 				highScorePanel.transform.localPosition.x > menuPanelOnScreenPosition.x &&
 				confirmPromptPanel.transform.localPosition.x >= menuPanelOffScreenPosition.x &&
+				earnMoreLivesPanel.transform.localPosition.x >= menuPanelOffScreenPosition.x &&
 				achievementsPanel.transform.localPosition.x >= menuPanelOffScreenPosition.x &&
 				infoMenuPanel.transform.localPosition.x >= menuPanelOffScreenPosition.x)
 				{
