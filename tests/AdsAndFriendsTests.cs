@@ -64,6 +64,20 @@ public class AdsAndFriendsTests
 	}
 
 	[Fact]
+	public void ALoginOnALaterRunListsTheScorePostedOnAnEarlierOne()
+	{
+		Game.Start();
+		Game.Run("press LoginButton");
+		PlayerPrefs.SetInt("LastGameScoreChallenge", 70);
+		Camera.main.GetComponent<FacebookManager>().CheckHighScore();
+		Game.Start(samePrefs: true);
+		Assert.Equal(0, GameObject.Find("ScrollScoreList").transform.childCount);
+		Game.Run("press LoginButton");
+		Transform entry = GameObject.Find("ScrollScoreList").transform.GetChild(0);
+		Assert.Equal(("Player", "70"), (entry.Find("FriendName").GetComponent<Text>().text, entry.Find("FriendScore").GetComponent<Text>().text));
+	}
+
+	[Fact]
 	public void AnInterstitialShowsOnlyWhenLoadedAndNoRewardAdPlayedThenANewOneIsAskedFor()
 	{
 		Game.StartLevel();

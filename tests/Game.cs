@@ -16,21 +16,21 @@ public static class Game
 {
 	static List<(FieldInfo field, object value)> statics;
 
-	public static void Start(bool mobile = false, string scene = "Splash")
+	/// <summary>With samePrefs, a later run of the program: the PlayerPrefs folder of the run before stays.</summary>
+	public static void Start(bool mobile = false, string scene = "Splash", bool samePrefs = false)
 	{
-		Reset();
+		Reset(samePrefs);
 		Program.Start(mobile, scene);
 	}
 
-	public static void Reset()
+	public static void Reset(bool samePrefs = false)
 	{
 		statics ??= typeof(MenuAndStats).Assembly.GetTypes().Where(t => t.Namespace == null && !t.IsGenericTypeDefinition)
 			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
 		foreach (var (field, value) in statics)
 			field.SetValue(null, value is IList list && list.GetType().IsGenericType ? Activator.CreateInstance(list.GetType()) : value is Array a ? a.Clone() : value);
-		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", folder);
+		if (!samePrefs) Environment.SetEnvironmentVariable("GAME_PREFS_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
 		Host.Reset();
 	}
 

@@ -1,8 +1,10 @@
 // Service stand-in: a plain replacement for the sign-in and graph service the scripts call, with no
-// network. Login grants what is asked for; scores are kept in memory for the one signed-in player;
-// pictures are blank textures; a share answers with a post id.
+// network. Login grants what is asked for and stays in memory; the one signed-in player's score is
+// kept in scores.txt beside PlayerPrefs' file, as a server keeps it between runs; pictures are blank
+// textures; a share answers with a post id.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -44,7 +46,12 @@ namespace Facebook.Unity
 	public static class FB
 	{
 		const string PlayerId = "10000", PlayerName = "Player";
-		static int? storedScore;
+		static string ScoresPath => Path.Combine(PlayerPrefs.Folder, "scores.txt");
+		static int? storedScore
+		{
+			get => File.Exists(ScoresPath) ? int.Parse(File.ReadAllText(ScoresPath)) : null;
+			set { Directory.CreateDirectory(PlayerPrefs.Folder); File.WriteAllText(ScoresPath, value.ToString()); }
+		}
 		static int posts;
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -55,7 +62,6 @@ namespace Facebook.Unity
 		{
 			IsInitialized = false;
 			AccessToken.CurrentAccessToken = null;
-			storedScore = null;
 			sharedDescription = null;
 			posts = 0;
 		}

@@ -53,8 +53,10 @@ namespace UnityEngine
 	{
 		static Dictionary<string, object> values;
 		static bool dirty;
-		static string FilePath => Path.Combine(Environment.GetEnvironmentVariable("GAME_PREFS_DIR")
-			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "cube-puzzle"), "prefs.txt");
+		/// <summary>The folder that GAME_PREFS_DIR names; the sign-in stand-in keeps its scores there too.</summary>
+		internal static string Folder => Environment.GetEnvironmentVariable("GAME_PREFS_DIR")
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "cube-puzzle");
+		static string FilePath => Path.Combine(Folder, "prefs.txt");
 
 		static Dictionary<string, object> Values
 		{
