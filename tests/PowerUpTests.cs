@@ -186,4 +186,20 @@ public class PowerUpTests
 		puzzle.GetSurroundingPieces();
 		Assert.Equal(2 * (10 + 15 + 20 + 25), PuzzleMovement.currentScore);
 	}
+
+	[Fact]
+	public void AfterAMoveTheAreaBombRerollsThePiecesTouchingItsTargetNowAndNeverTheEmptySlot()
+	{
+		Recentered();
+		Game.Board(FrontFace);
+		Game.Run("tap 3-2-3");
+		Game.Run("wait 1");
+		Ui.bombButton.sprite = Ui.bombTextures[2];
+		Game.Run("press BombButton");
+		Game.Run("tap 2-3-3");
+		Game.Run("wait 3");
+		string[] rerolled = PuzzleMovement.allPuzzleCubes.Where(p => p.GetComponent<GamePieceScript>().orientation.Any(c => c != 0)).Select(p => p.name).ToArray();
+		Assert.Equal(new[] { "1-3-3", "2-2-3", "2-3-2", "2-3-3", "3-2-3" }, rerolled.OrderBy(n => n));
+		Assert.Empty(Host.Errors);
+	}
 }

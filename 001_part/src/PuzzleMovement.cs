@@ -566,43 +566,40 @@ public class PuzzleMovement : MonoBehaviour
 		{
 			return null;
 		}
-		string pieceName = null;
-		pieceName = currentBombTarget.name;
-		string[] split_array = pieceName.Split('-');
+		// Pieces keep the names they were built with when they move; position follows them.
+		int[] targetPosition = (currentBombTarget.GetComponent("GamePieceScript") as GamePieceScript).position;
 		List<GameObject> surroundingPieces = null;
 		surroundingPieces = new List<GameObject>();
 		surroundingPieces.Add(currentBombTarget);
-		int x = int.Parse(split_array[0]);
-		int y = int.Parse(split_array[1]);
-		int z = int.Parse(split_array[2]);
-		// GameObject.Find searches by name across the whole scene, so the neighbours are found
-		// only if the names are unique.
-		GameObject cube = GameObject.Find((((((x + 1).ToString() + "-") + y) + "-") + z));
+		int x = targetPosition[0];
+		int y = targetPosition[1];
+		int z = targetPosition[2];
+		GameObject cube = PieceAt(x + 1, y, z);
 		if (cube != null)
 		{
 			surroundingPieces.Add(cube);
 		}
-		cube = GameObject.Find((((((x.ToString() + "-") + (y + 1)) + "-") + z)));
+		cube = PieceAt(x, y + 1, z);
 		if (cube != null)
 		{
 			surroundingPieces.Add(cube);
 		}
-		cube = GameObject.Find((((((x.ToString() + "-") + y) + "-") + (z + 1))));
+		cube = PieceAt(x, y, z + 1);
 		if (cube != null)
 		{
 			surroundingPieces.Add(cube);
 		}
-		cube = GameObject.Find((((((x - 1).ToString() + "-") + y) + "-") + z));
+		cube = PieceAt(x - 1, y, z);
 		if (cube != null)
 		{
 			surroundingPieces.Add(cube);
 		}
-		cube = GameObject.Find((((((x.ToString() + "-") + (y - 1)) + "-") + z)));
+		cube = PieceAt(x, y - 1, z);
 		if (cube != null)
 		{
 			surroundingPieces.Add(cube);
 		}
-		cube = GameObject.Find((((((x.ToString() + "-") + y) + "-") + (z - 1))));
+		cube = PieceAt(x, y, z - 1);
 		if (cube != null)
 		{
 			surroundingPieces.Add(cube);
@@ -616,6 +613,17 @@ public class PuzzleMovement : MonoBehaviour
 			++a;
 		}
 		createNewLevelScript.RandomizePuzzleAfterMove();
+		return null;
+	}
+
+	/// <summary>The piece standing at x-y-z now, never the empty slot (allPuzzleCubes holds the pieces only).</summary>
+	public GameObject PieceAt(int x, int y, int z)
+	{
+		foreach (GameObject piece in allPuzzleCubes)
+		{
+			int[] position = (piece.GetComponent("GamePieceScript") as GamePieceScript).position;
+			if (position[0] == x && position[1] == y && position[2] == z) return piece;
+		}
 		return null;
 	}
 
