@@ -210,7 +210,8 @@ public class EffectTests
 		Physics.Raycast(Camera.main.ScreenPointToRay(point), out RaycastHit hit, 4500);
 		Host.Mouse(point, false, false);
 		Host.RunFrames(1);
-		Assert.Equal("" + hit.collider.GetComponent<GamePieceScript>().orientation, stats.giveMeStatsText.text);
+		Assert.Equal(string.Join(",", hit.collider.GetComponent<GamePieceScript>().orientation), stats.giveMeStatsText.text);
+		Assert.Matches(@"^[1-9](,[1-9]){5}$", stats.giveMeStatsText.text);
 		Assert.Equal(point, stats.giveMeStatsText.rectTransform.position);
 	}
 

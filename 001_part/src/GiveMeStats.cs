@@ -23,7 +23,7 @@ public class GiveMeStats : MonoBehaviour {
 		if(Physics.Raycast(ray, out hit, 4500)){
 			if(hit.collider.gameObject.GetComponent("GamePieceScript")){
 				thisGamePieceScript = (GamePieceScript)hit.collider.gameObject.GetComponent("GamePieceScript");
-				giveMeStatsText.text = "" + thisGamePieceScript.orientation;
+				giveMeStatsText.text = string.Join(",", thisGamePieceScript.orientation);
 			}
 		}
     }
