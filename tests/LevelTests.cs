@@ -25,7 +25,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void WithNoLivesLeftTheStartButtonsOpenEarnMoreLives()
+	public void WithNoLivesLeftTheStartButtonsOpenEarnMoreLivesAndEscapeHidesIt()
 	{
 		Game.Start();
 		PlayerPrefs.SetInt("LivesRemaining", 0);
@@ -35,6 +35,9 @@ public class LevelTests
 		Assert.Equal("Menu", Host.ActiveScene);
 		Assert.Equal(OnScreen, Game.PanelX("EarnMoreLivesPanel"));
 		Assert.Equal("EarnMoreLives", MenuScript.activeMenuPanel);
+		Game.Run("key escape");
+		Game.Run("wait 0.5");
+		Assert.Equal((OffScreen, OffScreen), (Game.PanelX("EarnMoreLivesPanel"), Game.PanelX("ConfirmPromptPanel")));
 	}
 
 	[Fact]

@@ -101,20 +101,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void EscapeHidesEarnMoreLivesBeforeAskingToQuit()
-	{
-		Game.Start();
-		PlayerPrefs.SetInt("LivesRemaining", 0);
-		Game.Run("wait 0.1");
-		Game.Run("press ChallengeButton");
-		Game.Run("wait 0.5");
-		Assert.Equal(OnScreen, Game.PanelX("EarnMoreLivesPanel"));
-		Game.Run("key escape");
-		Game.Run("wait 0.5");
-		Assert.Equal((OffScreen, OffScreen), (Game.PanelX("EarnMoreLivesPanel"), Game.PanelX("ConfirmPromptPanel")));
-	}
-
-	[Fact]
 	public void ColourBlindAssistFlipsItsLabelAndTheNextCubeUsesTheAssistedPiece()
 	{
 		Game.Start();
