@@ -79,8 +79,8 @@ namespace Facebook.Unity
 			callback?.Invoke(new Result { AccessToken = AccessToken.CurrentAccessToken });
 		}
 
-		static Dictionary<string, object> Entry() => new Dictionary<string, object> {
-			{ "score", storedScore.Value }, { "user", new Dictionary<string, object> { { "name", PlayerName }, { "id", PlayerId } } } };
+		static Dictionary<string, object> Entry(int score) => new Dictionary<string, object> {
+			{ "score", score }, { "user", new Dictionary<string, object> { { "name", PlayerName }, { "id", PlayerId } } } };
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
@@ -92,7 +92,7 @@ namespace Facebook.Unity
 				result.ResultDictionary["success"] = true;
 			}
 			else if ((path == "/me/scores" || path == "/app/scores") && method == HttpMethod.GET)
-				result.ResultDictionary["data"] = storedScore == null ? new List<object>() : new List<object> { Entry() };
+				result.ResultDictionary["data"] = storedScore is int score ? new List<object> { Entry(score) } : new List<object>();
 			else if (path.EndsWith("/picture")) result.Texture = new Texture2D(120, 120);
 			else result.Error = "Unknown request " + query;
 			callback?.Invoke(result);
