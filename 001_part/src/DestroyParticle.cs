@@ -3,10 +3,9 @@ using UnityEngine;
 public class DestroyParticle : MonoBehaviour
 {
 	/// <summary>
-	/// Being static, the last particle to wake replaces this for every instance, so each one checks
-	/// that particle.
+	/// Each instance checks its own particle.
 	/// </summary>
-	public static ParticleSystem thisParticle;
+	public ParticleSystem thisParticle;
 	
 	//Grab the particle system component from the game object
 	public virtual void Awake ()
