@@ -7,10 +7,9 @@ public class FadeObjectInandOut : MonoBehaviour {
 	public float fadeTime = 0.5f;
 	
 	/// <summary>
-	/// Static, so every instance shares the renderer of whichever object ran Start last, and all of
-	/// them animate that one.
+	/// Each instance animates its own object's renderer.
 	/// </summary>
-	public static MeshRenderer thisRenderer;
+	public MeshRenderer thisRenderer;
 	
 	
 	public virtual void  Start (){
