@@ -41,6 +41,7 @@ public class PowerUpTests
 		if (bomb == 1) Assert.InRange(Ui.timer.fillAmount, 0.7f, 0.76f);
 		if (bomb == 2) Assert.Equal((5, 200), (rerolled, PuzzleMovement.currentScore));
 		Assert.False(Ui.bombButton.gameObject.activeSelf);
+		Assert.True(Ui.bombButtonButton.enabled);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -141,7 +141,8 @@ public class BombManager : MonoBehaviour {
         // back together.
         createNewLevelScript.RandomizePuzzleAfterMove ();
 
-        // disable the bomb button image and button
+        // disable the bomb button image and re-enable the button for the next bomb
+        UIScript.bombButtonButton.enabled = true;
         UIScript.bombButton.transform.gameObject.SetActive (false);
     }
 
