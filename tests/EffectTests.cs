@@ -60,7 +60,12 @@ public class EffectTests
 		Assert.All(cube.sides, s => Assert.Equal(cube.colorTextures[0], s.GetComponent<Renderer>().material.color));
 		Assert.All(cube.sides, s => Assert.Equal(2, s.GetComponent<Rigidbody>().forces.Count));
 		Game.Piece("1-1-1").ConvertPieceToBlocker(2);
-		Assert.NotNull(GameObject.Find("DustParticle(Clone)"));
+		GameObject dust = GameObject.Find("DustParticle(Clone)");
+		Assert.NotNull(dust);
+		Game.Run("wait 0.5");
+		Game.Piece("1-1-2").ConvertPieceToBlocker(2);
+		Game.Run("wait 0.7");
+		Assert.True(dust == null && GameObject.Find("DustParticle(Clone)") != null);
 		Game.Run("wait 2.5");
 		Assert.Null(GameObject.Find("ExplodingCube(Clone)"));
 		Assert.Null(GameObject.Find("DustParticle(Clone)"));
@@ -75,7 +80,9 @@ public class EffectTests
 		FadeInOutUIImage fade = Holder<FadeInOutUIImage>(typeof(RectTransform), typeof(Image));
 		Image image = fade.imageToFade = fade.GetComponent<Image>();
 		FadeOutObject fading = Holder<FadeOutObject>(typeof(MeshRenderer));
+		FadeObjectInandOut second = Holder<FadeObjectInandOut>(typeof(MeshRenderer));
 		for (int i = 0; i < 60; i++) { Host.RunFrames(1); alphas.Add(empty.materials[3].color.a); }
+		Assert.Equal(empty.materials[3].color.a, second.GetComponent<Renderer>().material.color.a);
 		Assert.InRange(alphas.Min(), 0.1f, 0.15f);
 		Assert.InRange(alphas.Max(), 0.35f, 0.4f);
 		Assert.Equal(Mathf.PingPong(Time.time, 1), image.color.a, 3);
