@@ -321,7 +321,7 @@ public class PuzzleMovement : MonoBehaviour
 				foreach (Touch touch in Input.touches)
 				{
 					Ray ray = Camera.main.ScreenPointToRay(touch.position);
-					if (!EventSystem.current.IsPointerOverGameObject())
+					if (!EventSystem.current.IsPointerOverGameObject(touch.fingerId))
 					{
 						// Touches over UI, while the level-complete panel is on screen, that miss
 						// everything within 4500 units, or that come while the game is inactive

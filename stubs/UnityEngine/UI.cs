@@ -90,6 +90,7 @@ namespace UnityEngine.EventSystems
 		public GameObject currentSelectedGameObject { get; internal set; }
 		/// <summary>Nothing is drawn, so the pointer is never over the UI.</summary>
 		public bool IsPointerOverGameObject() => false;
+		public bool IsPointerOverGameObject(int pointerId) => false;
 		internal override void OnWake() => currentSystem = this;
 	}
 }
