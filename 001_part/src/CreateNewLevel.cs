@@ -290,7 +290,7 @@ public class CreateNewLevel : MonoBehaviour
 		if(matchesForCube.Count > 0)
 		{	
 			// A run of 4 spawns power-up type 1. A longer run spawns type 2 with a colour from
-			// Random.Range(1, levelColorCount), whose integer upper bound is exclusive.
+			// 1 to levelColorCount.
 			if(PuzzleMovement.isGameActive == true && maxize >= 4)
 			{
 				if(PuzzleMovement.playerAction == true)
@@ -313,7 +313,7 @@ public class CreateNewLevel : MonoBehaviour
 							if(maxize == 4)
 								powerUpScript.AssignTexture(1, 0, MenuAndStats.gameMode);
 							if(maxize > 4)
-								powerUpScript.AssignTexture(2, UnityEngine.Random.Range(1, PuzzleMovement.levelColorCount), MenuAndStats.gameMode);
+								powerUpScript.AssignTexture(2, UnityEngine.Random.Range(1, PuzzleMovement.levelColorCount + 1), MenuAndStats.gameMode);
 						}
 					}
 				}
