@@ -11,14 +11,14 @@ public class ScaleMotor : MonoBehaviour {
 		StartCoroutine(ScaleObject());
 	}
 	public System.Collections.IEnumerator ScaleObject() {
-		// Only x is tested, so y and z shrink by the same 0.02 steps and can go negative if they
-		// start smaller.
+		// Only x is tested; y and z shrink by the same 0.02 steps and stop at zero if they start
+		// smaller.
 		while (gameObject.transform.localScale.x > 0.02f) {
 			float a = gameObject.transform.localScale.x - 0.02f;
 			gameObject.transform.localScale = new Vector3(a, gameObject.transform.localScale.y, gameObject.transform.localScale.z);
-			float b = gameObject.transform.localScale.y - 0.02f;
+			float b = Mathf.Max(0, gameObject.transform.localScale.y - 0.02f);
 			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, b, gameObject.transform.localScale.z);
-			float c = gameObject.transform.localScale.z - 0.02f;
+			float c = Mathf.Max(0, gameObject.transform.localScale.z - 0.02f);
 			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, c);
 			yield return new WaitForSeconds(0.0001f);
 		}

@@ -145,6 +145,7 @@ namespace UnityEngine
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static float PingPong(float t, float length) { float m = t % (2 * length); if (m < 0) m += 2 * length; return length - Math.Abs(m - length); }
 		public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
+		public static float Max(float a, float b) => Math.Max(a, b);
 	}
 
 	/// <summary>Range(int, int) leaves out the top, Range(float, float) keeps it; InitState seeds it.</summary>
