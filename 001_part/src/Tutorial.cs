@@ -16,7 +16,7 @@ public class Tutorial : MonoBehaviour
 		currentStep = 1;
 
 		ToggleFinger(0);
-		StartCoroutine(MoveGamePiece());
+		moveGamePieceRoutine = StartCoroutine(MoveGamePiece());
 
         //Hide bomb buttons by default
         foreach(Image bombButton in bombButtons){
@@ -74,7 +74,9 @@ public class Tutorial : MonoBehaviour
     	switch(currentStep){
     		case 1:
     			ToggleFinger(0);
-    			StartCoroutine(MoveGamePiece());
+    			// The loop from an earlier visit to page 1 may still be waiting out its second.
+    			if(moveGamePieceRoutine != null) StopCoroutine(moveGamePieceRoutine);
+    			moveGamePieceRoutine = StartCoroutine(MoveGamePiece());
     			tutorialImageBackground.sprite = backgroundImages[0];
     			break;
     		case 2:
@@ -341,6 +343,8 @@ public class Tutorial : MonoBehaviour
 
     [NonSerialized]
     public static bool canShootLaser = true;
+
+    private Coroutine moveGamePieceRoutine;
 
     public GameObject[] fingers;
     public Image[] fingerPointers;

@@ -133,6 +133,7 @@ namespace UnityEngine
 		internal bool started;
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.done = true; }
+		public void StopCoroutine(Coroutine routine) => routine.done = true;
 		public static void print(object message) => Debug.Log(message);
 	}
 
