@@ -99,6 +99,10 @@ public class FacebookManager : MonoBehaviour {
         }
 
 
+        // A reply with no "data" key, from a failed query, posts nothing.
+        if (!result.ResultDictionary.ContainsKey("data"))
+            return;
+
         // The first entry is taken as the player's stored score; an empty list counts as a stored
         // score of 0.
         List<object> scoresList = result.ResultDictionary["data"] as List<object>;
@@ -132,8 +136,10 @@ public class FacebookManager : MonoBehaviour {
         // The "Cancelled" test binds with its null check before the "or"; either a cancellation or
         // a non-null error takes this branch.
         if (result.ResultDictionary.ContainsKey("Cancelled") && result.ResultDictionary["Cancelled"] != null || result.ResultDictionary.ContainsKey("error") && result.ResultDictionary["error"] != null) {
-            Debug.Log("ScorePost error: " + result.ResultDictionary["error"]);
-            var dict = result.ResultDictionary["error"] as Dictionary<string, object>;
+            // A cancelled post may carry no "error" entry.
+            object error = result.ResultDictionary.ContainsKey("error") ? result.ResultDictionary["error"] : null;
+            Debug.Log("ScorePost error: " + error);
+            var dict = error as Dictionary<string, object> ?? new Dictionary<string, object>();
             foreach (var o in dict.Keys) {
                 Debug.Log(o + " : " + dict[o]);
             }
