@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,7 +27,7 @@ public class Tutorial : MonoBehaviour
         tutorialText.enabled = true;
 
         // Page label reads like "1/8" when there are eight text entries.
-        pageNumber.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(currentStep, "/"), tutorialTextValues.Length);
+        pageNumber.text = currentStep + "/" + tutorialTextValues.Length;
 
         previousStepButton.SetActive(false);
     }
@@ -118,7 +117,7 @@ public class Tutorial : MonoBehaviour
     			break;
     	}
 
-    	pageNumber.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(currentStep, "/"), tutorialTextValues.Length);
+    	pageNumber.text = currentStep + "/" + tutorialTextValues.Length;
         // Text is set here for every step, including 1 and 2, whose cases leave it alone.
         tutorialText.text = tutorialTextValues[currentStep - 1];
     }
