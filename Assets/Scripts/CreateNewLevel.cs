@@ -270,19 +270,18 @@ public class CreateNewLevel : MonoBehaviour
 				MenuAndStats.cubeCount = PuzzleMovement.cubesBroken;
 			}
 			
-			GamePieceScript GamePieceScriptScript;
-			GamePieceScriptScript = matchesForCube[m].GetComponent("GamePieceScript") as GamePieceScript;
+			GamePieceScript matchGamePieceScript = matchesForCube[m].GetComponent("GamePieceScript") as GamePieceScript;
 			if(GamePieceScript.scalingCube == false)
-				StartCoroutine(GamePieceScriptScript.rotateGamePiece());
+				StartCoroutine(matchGamePieceScript.rotateGamePiece());
 			GamePieceScript.matchedcolor = matchedColor;
-			GamePieceScriptScript.CreateExplosion(matchesForCube[m].transform.position);
+			matchGamePieceScript.CreateExplosion(matchesForCube[m].transform.position);
 		}
 		
-		int maxize = 0;
+		int longestMatch = 0;
 		
 		for(int x = 0; x < matchLengthList.Count; x++)
-			if(matchLengthList[x] > maxize)
-				maxize = matchLengthList[x];
+			if(matchLengthList[x] > longestMatch)
+				longestMatch = matchLengthList[x];
 	
 			
 		matchLengthList = new List<int>();
@@ -291,7 +290,7 @@ public class CreateNewLevel : MonoBehaviour
 		{	
 			// A run of 4 spawns power-up type 1. A longer run spawns type 2 with a colour from
 			// 1 to levelColorCount.
-			if(PuzzleMovement.isGameActive == true && maxize >= 4)
+			if(PuzzleMovement.isGameActive == true && longestMatch >= 4)
 			{
 				if(PuzzleMovement.playerAction == true)
 				{
@@ -300,19 +299,17 @@ public class CreateNewLevel : MonoBehaviour
 					{
 						if(PuzzleMovement.CurrentActivePiece != null)
 						{
-							GameObject powerUpObject;
-							powerUpObject = Instantiate(powerUp, PuzzleMovement.CurrentActivePiece.gameObject.transform.position, Quaternion.identity) as GameObject;
+							GameObject powerUpObject = Instantiate(powerUp, PuzzleMovement.CurrentActivePiece.gameObject.transform.position, Quaternion.identity);
 							powerUpObject.transform.parent = (PuzzleMovement.CurrentActivePiece.transform);
 							
 							powerUpObject.transform.localPosition = new Vector3(0,0,0);
 							powerUpObject.transform.localRotation = Quaternion.identity;
 							
-							PowerUp powerUpScript;
-							powerUpScript = powerUpObject.GetComponent("PowerUp") as PowerUp;
+							PowerUp powerUpScript = powerUpObject.GetComponent("PowerUp") as PowerUp;
 							
-							if(maxize == 4)
+							if(longestMatch == 4)
 								powerUpScript.AssignTexture(1, 0, MenuAndStats.gameMode);
-							if(maxize > 4)
+							if(longestMatch > 4)
 								powerUpScript.AssignTexture(2, UnityEngine.Random.Range(1, PuzzleMovement.levelColorCount + 1), MenuAndStats.gameMode);
 						}
 					}
@@ -407,25 +404,16 @@ public class CreateNewLevel : MonoBehaviour
 				for(int x = 0; x < PlusSectionPieces.Count(); x++)
 				{
 					
-					GamePieceScript psPiece1;
-					psPiece1 = PlusSectionPieces[x].GetComponent("GamePieceScript") as GamePieceScript;
+					GamePieceScript psPiece1 = PlusSectionPieces[x].GetComponent("GamePieceScript") as GamePieceScript;
 					
-					int compx1;
-					compx1 = psPiece1.position[0];
-					int compy1;
-					compy1 = psPiece1.position[1];
-					int compz1;
-					compz1 = psPiece1.position[2];
+					int compx1 = psPiece1.position[0];
+					int compy1 = psPiece1.position[1];
+					int compz1 = psPiece1.position[2];
 					
-					GameObject[] TempAllPieces;
-					TempAllPieces = PuzzleMovement.allPuzzleCubes;
-					
-					for(int y = 0; y < TempAllPieces.Count(); y++)
+					for(int y = 0; y < PuzzleMovement.allPuzzleCubes.Count(); y++)
 					{
-						int match;
-						match = 0;
-						GamePieceScript psPiece2;
-						psPiece2 = TempAllPieces[y].GetComponent("GamePieceScript") as GamePieceScript;					
+						int match = 0;
+						GamePieceScript psPiece2 = PuzzleMovement.allPuzzleCubes[y].GetComponent("GamePieceScript") as GamePieceScript;					
 						
 						if(psPiece2.position[0] == compx1)
 							match += 1;
@@ -437,7 +425,7 @@ public class CreateNewLevel : MonoBehaviour
 							match += 1;
 						
 						if(match >= 2)
-							CubesToSpin.Add(TempAllPieces[y]);
+							CubesToSpin.Add(PuzzleMovement.allPuzzleCubes[y]);
 					}
 				}
 				
@@ -445,17 +433,14 @@ public class CreateNewLevel : MonoBehaviour
 
 				for(int x = 0; x < CubesToSpin.Count(); x++)
 				{
-					GamePieceScript psPiece1;
-					psPiece1 = CubesToSpin[x].GetComponent("GamePieceScript") as GamePieceScript;					
-					GameObject plusObj = Instantiate(plusSignParticle, CubesToSpin[x].gameObject.transform.position, Quaternion.identity) as GameObject;
+					GameObject plusObj = Instantiate(plusSignParticle, CubesToSpin[x].gameObject.transform.position, Quaternion.identity);
 					plusObj.transform.parent = (CubesToSpin[x].gameObject.transform);
 				}
 				yield return new WaitForSeconds(.5f);
 
 				for(int x = 0; x < CubesToSpin.Count(); x++)
 				{
-					GamePieceScript psPiece1;
-					psPiece1 = CubesToSpin[x].GetComponent("GamePieceScript") as GamePieceScript;
+					GamePieceScript psPiece1 = CubesToSpin[x].GetComponent("GamePieceScript") as GamePieceScript;
 					if(GamePieceScript.scalingCube == false)
 						StartCoroutine(psPiece1.rotateGamePiece());
 				}
@@ -570,10 +555,9 @@ public class CreateNewLevel : MonoBehaviour
 		
 		for(int x = 0; x < PuzzleMovement.allPuzzleCubes.Length; x++)
 		{
-			GamePieceScript psPiece1;
-			psPiece1 = PuzzleMovement.allPuzzleCubes[x].GetComponent("GamePieceScript") as GamePieceScript;
+			GamePieceScript pieceScript = PuzzleMovement.allPuzzleCubes[x].GetComponent("GamePieceScript") as GamePieceScript;
 			
-			if(psPiece1.position[positionArrayIndex] == positionArrayValue)   //to find side, compare 'position' array to cube values
+			if(pieceScript.position[positionArrayIndex] == positionArrayValue)   //to find side, compare 'position' array to cube values
 				sidePieces.Add(PuzzleMovement.allPuzzleCubes[x]);
 		}
 		
@@ -600,10 +584,9 @@ public class CreateNewLevel : MonoBehaviour
 		//get GameObjects list with only one color
 		for(int x = 0; x < sidePieces.Count; x++)
 		{
-			GamePieceScript psPiece1;
-			psPiece1 = sidePieces[x].GetComponent("GamePieceScript") as GamePieceScript;
+			GamePieceScript pieceScript = sidePieces[x].GetComponent("GamePieceScript") as GamePieceScript;
 			
-			if(psPiece1.orientation[colorOrientation] == colorID)
+			if(pieceScript.orientation[colorOrientation] == colorID)
 				colorPieces.Add(sidePieces[x]);
 		}
 		
@@ -631,7 +614,7 @@ public class CreateNewLevel : MonoBehaviour
 					// Records the match length when the group was seeded from the piece the player
 					// just moved, so larger runs can award a power-up.
 					if(colorMatches[0].gameObject == PuzzleMovement.CurrentActivePiece && colorMatches.Count >= 4)
-						powerUpLevel = colorMatches.Count;;
+						powerUpLevel = colorMatches.Count;
 					
 					foreach(Transform child in colorMatches[x].gameObject.transform)
 					{
@@ -664,7 +647,7 @@ public class CreateNewLevel : MonoBehaviour
 					
 					
 				}
-				// Match lengths feed maxize in RandomizePuzzle, which decides whether a power-up
+				// Match lengths feed longestMatch in RandomizePuzzle, which decides whether a power-up
 				// is spawned.
 				matchLengthList.Add(colorMatches.Count);
 				matchesForSide.AddRange(colorMatches);
@@ -803,8 +786,7 @@ public class CreateNewLevel : MonoBehaviour
 			
 			PuzzleMovement.audioManagerScript.PlaySoundEffect(2);
 			
-			GameObject particleObj;
-			particleObj = Instantiate(randomizerParticle, mainPuzzle.transform.position, mainPuzzle.transform.rotation) as GameObject;
+			GameObject particleObj = Instantiate(randomizerParticle, mainPuzzle.transform.position, mainPuzzle.transform.rotation);
 			particleObj.transform.parent = mainPuzzle.transform;
 			particleObj.transform.localPosition = new Vector3(0,0,0);
 			
@@ -812,25 +794,22 @@ public class CreateNewLevel : MonoBehaviour
 			// then pulled back by CollapseCube.
 			yield return StartCoroutine(BreakCube());
 			
-			float randomIntervalMax;
 			
 			// These waits are far shorter than a frame, so in practice each yield waits about one
 			// frame.
-			randomIntervalMax = MenuAndStats.PuzzleSize >= 5 ? .0010f : .0000015f;
+			float randomIntervalMax = MenuAndStats.PuzzleSize >= 5 ? .0010f : .0000015f;
 			
-			float randomInterval;
 			
-			randomInterval = MenuAndStats.PuzzleSize >= 5 ? .00001f : .0000005f;
+			float randomInterval = MenuAndStats.PuzzleSize >= 5 ? .00001f : .0000005f;
 			
 			for(int x = 0; x < PuzzleMovement.allPuzzleCubes.Length; x++)
 			{	
 				yield return new WaitForSeconds(randomInterval);
 				
-				GamePieceScript tempGamePieceScript;
-				tempGamePieceScript = PuzzleMovement.allPuzzleCubes[x].GetComponent("GamePieceScript") as GamePieceScript;
+				GamePieceScript pieceScript = PuzzleMovement.allPuzzleCubes[x].GetComponent("GamePieceScript") as GamePieceScript;
 				
 				if(GamePieceScript.scalingCube == false)
-					StartCoroutine(tempGamePieceScript.rotateGamePiece());
+					StartCoroutine(pieceScript.rotateGamePiece());
 				
 				// Plays the second sound partway through the spin, four pieces past the halfway
 				// point.
@@ -928,24 +907,24 @@ public class CreateNewLevel : MonoBehaviour
 		int puzzleSize = MenuAndStats.PuzzleSize;
 		GameObject emptySpaceCube = PuzzleMovement.emptySpaceCube;
 
-		GamePieceScript psPiece1 = emptySpaceCube.GetComponent("GamePieceScript") as GamePieceScript;		
-		int[] position = psPiece1.position;
+		GamePieceScript emptyPieceScript = emptySpaceCube.GetComponent("GamePieceScript") as GamePieceScript;		
+		int[] position = emptyPieceScript.position;
 		
-		int loop = 0;
+		int rotationIndex = 0;
 		
 		if(position[2] == puzzleSize)
-			loop = 1;
+			rotationIndex = 1;
 		else if(position[1] == 1) 
-			loop = 2;  //down
+			rotationIndex = 2;  //down
 		else if(position[2] == 1 ) 
-			loop = 3;
+			rotationIndex = 3;
 		else if(position[0] == 1) 
-			loop = 4;
+			rotationIndex = 4;
 		else if(position[0] == puzzleSize)   //back
-			loop = 5;
+			rotationIndex = 5;
 		
 		
-		iTween.RotateTo(mainPuzzle, new Hashtable { {"x", xValue[loop]}, {"y", yValue[loop]}, {"z", zValue[loop]}, {"speed", 240}, {"easetype", "linear"}, {"ignoretimescale", true} });
+		iTween.RotateTo(mainPuzzle, new Hashtable { {"x", xValue[rotationIndex]}, {"y", yValue[rotationIndex]}, {"z", zValue[rotationIndex]}, {"speed", 240}, {"easetype", "linear"}, {"ignoretimescale", true} });
 	}
 	
 	public virtual IEnumerator loadCube(float size)
@@ -962,7 +941,7 @@ public class CreateNewLevel : MonoBehaviour
 		// coordinate's absolute value equals this offset.
 		var factor = size/2 - 0.5f;  
 		
-		puzzleCore = Instantiate(steelCube, new Vector3(0.0f,0.0f,0.0f), Quaternion.identity) as GameObject;
+		puzzleCore = Instantiate(steelCube, new Vector3(0.0f,0.0f,0.0f), Quaternion.identity);
 		puzzleCore.transform.parent = mainPuzzle.transform;
 		puzzleCore.transform.localPosition = new Vector3(0, 0, 0);
 		// Core scale for the hidden inner block. Size 3 gives 0.5 and size 5 gives 1.5.
@@ -988,19 +967,17 @@ public class CreateNewLevel : MonoBehaviour
 					// coloured piece.
 					if((x + 1 == size) && (y + 1 == size) && (z + 1 == size))
 					{
-						GameObject emptyPiece = Instantiate(emptyCube, new Vector3(x_new, y_new, z_new), Quaternion.identity) as GameObject;
+						GameObject emptyPiece = Instantiate(emptyCube, new Vector3(x_new, y_new, z_new), Quaternion.identity);
 						emptyPiece.transform.parent = mainPuzzle.transform;
 						emptyPiece.name = (x + 1) + "-" + (y + 1) + "-" + (z + 1);
 						
-						GamePieceScript emptyGamePieceScript;
-						emptyGamePieceScript = emptyPiece.GetComponent("GamePieceScript") as GamePieceScript;
+						GamePieceScript emptyGamePieceScript = emptyPiece.GetComponent("GamePieceScript") as GamePieceScript;
 						
 						emptyGamePieceScript.position = new int[3] {x + 1, y + 1, z + 1};
 						
 						GamePieceScript.puzzleSize = (int)size;
 						
-						FadeObjectInandOut fadeInandOutScript;
-						fadeInandOutScript = emptyPiece.GetComponent("FadeObjectInandOut") as FadeObjectInandOut;
+						FadeObjectInandOut fadeInandOutScript = emptyPiece.GetComponent("FadeObjectInandOut") as FadeObjectInandOut;
 						fadeInandOutScript.Start();
 						
 						PuzzleMovement.emptySpaceCube = emptyPiece;
@@ -1009,19 +986,18 @@ public class CreateNewLevel : MonoBehaviour
 					//PIECE IN LAYER
 					else if(Mathf.Abs(x_new) == factor || Mathf.Abs(y_new) == factor || Mathf.Abs(z_new) == factor)
 					{	
-						GameObject tempPiece = null;
+						GameObject newPiece = null;
 						
 						//instantiate without color
 						if(PlayerPrefs.GetInt("ColorBlindAssist") != 1)
-							tempPiece  = Instantiate(numberedCubePrefab, new Vector3(x_new, y_new, z_new), Quaternion.identity) as GameObject;
+							newPiece  = Instantiate(numberedCubePrefab, new Vector3(x_new, y_new, z_new), Quaternion.identity);
 						else if(PlayerPrefs.GetInt("ColorBlindAssist") == 1)
-							tempPiece  = Instantiate(numberedCubeCBAPrefab, new Vector3(x_new, y_new, z_new), Quaternion.identity) as GameObject;					
+							newPiece  = Instantiate(numberedCubeCBAPrefab, new Vector3(x_new, y_new, z_new), Quaternion.identity);					
 
-						tempPiece.transform.parent = mainPuzzle.transform;
-						tempPiece.name = (x + 1) + "-" + (y + 1) + "-" + (z + 1);
+						newPiece.transform.parent = mainPuzzle.transform;
+						newPiece.name = (x + 1) + "-" + (y + 1) + "-" + (z + 1);
 						
-						GamePieceScript gamePieceScript;
-						gamePieceScript = tempPiece.GetComponent("GamePieceScript") as GamePieceScript;
+						GamePieceScript gamePieceScript = newPiece.GetComponent("GamePieceScript") as GamePieceScript;
 						
 						gamePieceScript.CreateColorMapping();
 						gamePieceScript.AssignColorsToSides();
