@@ -19,25 +19,22 @@ public class FadeObjectInandOut : MonoBehaviour {
 	public virtual void  Update (){
 		
 		int a = 0;
-		Material[] tempArray = thisRenderer.materials;
-		int tempInt = tempArray.Length;
+		Material[] materials = thisRenderer.materials;
 		
-		while (a < tempInt){
+		while (a < materials.Length){
 			
 			// Alpha ping-pongs between 0.1 and 0.1 plus highestAlpha, for example 0.1 to 0.4 with
 			// the defaults.
-			float tempFloat = .1f + Mathf.PingPong(Time.time * fadeTime, highestAlpha);
+			float alpha = .1f + Mathf.PingPong(Time.time * fadeTime, highestAlpha);
 			
-			Color tempColor = tempArray[a].color;
+			Color materialColor = materials[a].color;
 				
-			tempColor.a = tempFloat;
+			materialColor.a = alpha;
 				
-			tempArray[a].color = tempColor;
+			materials[a].color = materialColor;
 				
 			a++;
 		}
 		
 	}
-	
-	public virtual void Main (){}
 }

@@ -30,9 +30,8 @@ public class FadeOutObject : MonoBehaviour {
 		}
 		else{
 			
-			MeshRenderer objRenderer = null;
 
-			objRenderer = (MeshRenderer)gameObject.GetComponent(typeof(MeshRenderer));
+			MeshRenderer objRenderer = (MeshRenderer)gameObject.GetComponent(typeof(MeshRenderer));
 			
 			// Objects without a MeshRenderer are skipped, and the coroutine just ends.
 			if(objRenderer != null) {
@@ -47,6 +46,4 @@ public class FadeOutObject : MonoBehaviour {
 		
 		
 	}
-	
-	public virtual void Main (){}
 }

@@ -143,33 +143,33 @@ public class GamePieceScript : MonoBehaviour {
    		
    		int[] colors = new int[] {1,2,3,4,5,6,7,8,9};
    		
-   		int[] temp = new int[6];
+   		int[] sideColors = new int[6];
    		
-   		bool pushedOrange = false;
+   		bool pushedRepeat = false;
    		
 	   		// If colorAmount is below 6 in later levels, or below 5 in early ones, the retry loop
 	   		// never ends.
 	   		for(int j = 0; j < 6; ++j){
 	   			int gemColor = colors[Random.Range(0,colorAmount)];
 	   			
-	   			if(!firstLevels || pushedOrange){
-	   				// temp starts as all zeros and colors contains no 0, so the unfilled slots
+	   			if(!firstLevels || pushedRepeat){
+	   				// sideColors starts as all zeros and colors contains no 0, so the unfilled slots
 	   				// never match a pick.
-	   				if(System.Array.IndexOf(temp, gemColor) > -1){
+	   				if(System.Array.IndexOf(sideColors, gemColor) > -1){
 	   					// Decrementing j and continuing retries the same slot.
 	   					j--;
 	   					continue;
 	   				}
 	   			}
 	   			
-	   			if(System.Array.IndexOf(temp, gemColor) > -1){
-	   				pushedOrange = true;
+	   			if(System.Array.IndexOf(sideColors, gemColor) > -1){
+	   				pushedRepeat = true;
 	   			}
 	   			
-	   			temp[j] = gemColor;
+	   			sideColors[j] = gemColor;
    			}
    		
-   		orientation = temp;
+   		orientation = sideColors;
    	
    }
    
@@ -221,9 +221,7 @@ public class GamePieceScript : MonoBehaviour {
    		if(PuzzleMovement.isGameActive == true){
 	   		
 	   		if(explosionParticle != null){
-		   		GameObject newGamePieceExplosion = Instantiate(explosionParticle, objectPosition, transform.rotation) as GameObject;
-		   		
-		   		ExplodingCube expGP = newGamePieceExplosion.GetComponent("ExplodingCube") as ExplodingCube;
+		   		GameObject newGamePieceExplosion = Instantiate(explosionParticle, objectPosition, transform.rotation);
 		   		
 		   		// The color goes into a static on ExplodingCube, so it applies to every explosion
 		   		// and is not tied to this instance.
@@ -248,7 +246,7 @@ public class GamePieceScript : MonoBehaviour {
    		if(textureIndex == 2){
    			
    			if(dustParticle != null){
-	   			GameObject newDustParticle = Instantiate(dustParticle, gameObject.transform.position, transform.rotation) as GameObject;
+	   			GameObject newDustParticle = Instantiate(dustParticle, gameObject.transform.position, transform.rotation);
 	   		}
 	   		else{
 		   		Debug.Log("Please assign a value to the Dust Particle in the inspector.");
@@ -270,6 +268,4 @@ public class GamePieceScript : MonoBehaviour {
    		orientation = new int[] {-textureIndex, -textureIndex, -textureIndex, -textureIndex, -textureIndex, -textureIndex};
    		
    }
-   
-	public virtual void Main (){}
 }
