@@ -39,9 +39,6 @@ public class AreaBomb : MonoBehaviour {
             // blast.
             if ( hit.gameObject == PuzzleMovement.currentBombTarget )
             {
-                bool hitNonUpdatableCube = false;
-
-
                 // Runs before the flags are reset, and BombExplosion destroys this bomb at its
                 // end.
                 BombExplosion(hit.gameObject.transform.position);
@@ -58,14 +55,12 @@ public class AreaBomb : MonoBehaviour {
 
     public void BombExplosion( Vector3 position )
     {
-        GameObject explosion = null;
 
         // The particle is spawned at the hit piece, not at the bomb.
-        explosion = Instantiate (explosionParticle, position, transform.rotation);
+        GameObject explosion = Instantiate (explosionParticle, position, transform.rotation);
 
-        List<GameObject> hitPieces = new List<GameObject>();
 
-        hitPieces = puzzleMovementScript.GetSurroundingPieces ();
+        List<GameObject> hitPieces = puzzleMovementScript.GetSurroundingPieces ();
 
         // Destroying the bomb ends its flight; without it Update would keep moving it past the
         // puzzle.

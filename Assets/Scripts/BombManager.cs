@@ -118,12 +118,12 @@ public class BombManager : MonoBehaviour {
         yield return StartCoroutine (BreakCube ());
         // rotate the pieces
         float randomizerSpeed = MenuAndStats.PuzzleSize >= 5 ? 0.1f : 0.2f;
-        float randomizerSpeed2 = MenuAndStats.PuzzleSize >= 5 ? 0.001f : 0.01f;
+        float randomizerStagger = MenuAndStats.PuzzleSize >= 5 ? 0.001f : 0.01f;
 
         for (int j = 0; j < PuzzleMovement.allPuzzleCubes.Length; j++)
         {
             // Each piece starts rotating after a short stagger, and rotations may still overlap.
-            yield return new WaitForSeconds(randomizerSpeed2);
+            yield return new WaitForSeconds(randomizerStagger);
             GamePieceScript matchGamePieceScript = PuzzleMovement.allPuzzleCubes[j].GetComponent ("GamePieceScript") as GamePieceScript;
             StartCoroutine (matchGamePieceScript.rotateGamePiece ());
         }

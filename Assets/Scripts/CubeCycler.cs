@@ -11,8 +11,7 @@ using System.Collections;
 		
 		if ( showParticle == true )
 		{
-			GameObject explosion = null;
-			explosion = Instantiate (explosionParticle, gameObject.transform.position, transform.rotation);
+			GameObject explosion = Instantiate (explosionParticle, gameObject.transform.position, transform.rotation);
 		}
 		
 		// The upper bound is exclusive, so each axis gets 0, 90, 180 or 270 degrees.

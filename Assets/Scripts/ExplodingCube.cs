@@ -30,9 +30,8 @@ public class ExplodingCube : MonoBehaviour {
         // Every side needs a Rigidbody and a Renderer, or these calls fail.
         foreach ( GameObject side in sides )
         {
-            Rigidbody sideRigidbody = null;
 
-            sideRigidbody = side.GetComponent<Rigidbody>();
+            Rigidbody sideRigidbody = side.GetComponent<Rigidbody>();
 
             sideRigidbody.useGravity = true;
 

@@ -66,8 +66,8 @@ public class FacebookManager : MonoBehaviour {
                 // Asks for publish permission only when the granted list lacks it; the second
                 // login reenters this method with the permission present.
                 if (!check_permission_publish) {
-                    var newdPermissions = new List<string>() {"publish_actions"};
-                    FB.LogInWithPublishPermissions(newdPermissions, AuthCallback);
+                    var newPermissions = new List<string>() {"publish_actions"};
+                    FB.LogInWithPublishPermissions(newPermissions, AuthCallback);
                 }
              } else {
                 Debug.Log("User cancelled login");
@@ -186,7 +186,7 @@ public class FacebookManager : MonoBehaviour {
             var score_entry = (Dictionary<string, object>)(s);
             var user = (Dictionary<string, object>)score_entry["user"];
             Debug.Log(user["name"].ToString() + " , " + score_entry["score"].ToString());
-            GameObject FEntry = Instantiate(ScoreEntryPanel) as GameObject;
+            GameObject FEntry = Instantiate(ScoreEntryPanel);
             // Passing false keeps the prefab's local layout instead of its world position under
             // the list.
             FEntry.transform.SetParent(ScrollScoreList.transform, false);

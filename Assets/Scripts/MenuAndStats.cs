@@ -80,10 +80,10 @@ public class MenuAndStats : MonoBehaviour
 				lastFreeLife = Convert.ToDateTime(PlayerPrefs.GetString("LastFreeLife"));
 				
 				//Calculate abs of difference
-				var deltaTicks = Mathf.Abs(Convert.ToInt64((DateTime.UtcNow - lastFreeLife).TotalSeconds));
+				var deltaSeconds = Mathf.Abs(Convert.ToInt64((DateTime.UtcNow - lastFreeLife).TotalSeconds));
 				// Capped at 32000 seconds because Convert.ToInt16 throws above 32767; 32000 / 900
 				// gives 35 lives, more than a full refill.
-				timeSinceFreeLife = deltaTicks > 32000 ? 32000 : Convert.ToInt16((DateTime.UtcNow - lastFreeLife).TotalSeconds);
+				timeSinceFreeLife = deltaSeconds > 32000 ? 32000 : Convert.ToInt16((DateTime.UtcNow - lastFreeLife).TotalSeconds);
 				
 				//Calculate how many free lives we can issue
 				numberOfLivesToGive = timeSinceFreeLife/freeLifeIncrement;
@@ -108,11 +108,11 @@ public class MenuAndStats : MonoBehaviour
 			}
 			
 			//Update the timer object if not already
-			var tempgo = GameObject.Find("LifeTimer");
+			var lifeTimerObject = GameObject.Find("LifeTimer");
 			// TimerScript is looked up again after each scene load until a LifeTimer object is
 			// found.
-			if(TimerScript == null && tempgo != null){
-				TimerScript = (TimerScript)tempgo.GetComponent("TimerScript");
+			if(TimerScript == null && lifeTimerObject != null){
+				TimerScript = (TimerScript)lifeTimerObject.GetComponent("TimerScript");
 			}
 			if(TimerScript != null){
 				TimerScript.SetTimerValue(timeUntilNextFreeLife, livesRemaining);

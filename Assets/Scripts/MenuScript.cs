@@ -52,8 +52,8 @@ public class MenuScript : MonoBehaviour
 	public void Awake()
 	{
 		thisLevel = SceneManager.GetActiveScene().name;
-		AudioManagerScript = (AudioManager)GameObject.Find("AudioManager").GetComponent("AudioManager") as AudioManager;
-		StatTrackerScript = (MenuAndStats)GameObject.Find("StatTracker").GetComponent("MenuAndStats") as MenuAndStats;
+		AudioManagerScript = (AudioManager)GameObject.Find("AudioManager").GetComponent("AudioManager");
+		StatTrackerScript = (MenuAndStats)GameObject.Find("StatTracker").GetComponent("MenuAndStats");
 
 		FacebookScript = (FacebookManager)Camera.main.GetComponent("FacebookManager");
 		ToggleFacebookButtons();
@@ -152,10 +152,9 @@ public class MenuScript : MonoBehaviour
 	
 	public void RotateCube()
 	{
-		Vector3 rot = new Vector3();
 		// The speed is picked again every frame from 30 to 40 and 20 to 25 degrees per second.
 		// Multiplying by deltaTime keeps the spin independent of frame rate.
-		rot = new Vector2(UnityEngine.Random.Range(30, 40), UnityEngine.Random.Range(20, 25));
+		Vector3 rot = new Vector2(UnityEngine.Random.Range(30, 40), UnityEngine.Random.Range(20, 25));
 		puzzleCube.transform.Rotate(rot.x * -1 * Time.deltaTime, 0, rot.y * Time.deltaTime);
 	}
 	

@@ -22,8 +22,8 @@ public class PanTexture : MonoBehaviour
             thisRenderer.materials[thisRenderer.materials.Length - 1].mainTexture = textureToPan;
             // Offset grows on both axes in the last material slot: after 4 s at speed 0.5 it is
             // (2, 2).
-            float num = Time.time * scrollSpeed;
-            thisRenderer.materials[thisRenderer.materials.Length - 1].SetTextureOffset("_MainTex", new Vector2(num, num));
+            float offset = Time.time * scrollSpeed;
+            thisRenderer.materials[thisRenderer.materials.Length - 1].SetTextureOffset("_MainTex", new Vector2(offset, offset));
         } else {
             // Turning panning off restores the frame texture at zero offset.
             thisRenderer.materials[thisRenderer.materials.Length - 1].mainTexture = frameTexture;

@@ -30,7 +30,6 @@ public class Points : MonoBehaviour {
         textScript.rectTransform.sizeDelta = new Vector3( 324, 110 ); 
 
         textScript.rectTransform.localScale = new Vector3( 0.05f, 0.05f, textScript.rectTransform.localScale.z);
-        textScript.rectTransform.localScale = new Vector3( 0.05f, 0.05f, textScript.rectTransform.localScale.z);
 
         textScript.text = pointsToShow.ToString ();
     }

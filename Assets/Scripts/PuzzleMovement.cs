@@ -524,10 +524,8 @@ public class PuzzleMovement : MonoBehaviour
 		GameObject explosionSource = CreateNewLevel.puzzleCore;
 		foreach (Transform cube in CreateNewLevel.mainPuzzle.transform)
 		{
-			BoxCollider cubeCol;
-			Rigidbody cubeRigid;
-			cubeRigid = cube.gameObject.AddComponent<Rigidbody>();
-			cubeCol = cube.GetComponent("BoxCollider") as BoxCollider;
+			Rigidbody cubeRigid = cube.gameObject.AddComponent<Rigidbody>();
+			BoxCollider cubeCol = cube.GetComponent("BoxCollider") as BoxCollider;
 			if (cubeCol != null)
 			{
 				cubeCol.isTrigger = true;
@@ -568,8 +566,7 @@ public class PuzzleMovement : MonoBehaviour
 		}
 		// Pieces keep the names they were built with when they move; position follows them.
 		int[] targetPosition = (currentBombTarget.GetComponent("GamePieceScript") as GamePieceScript).position;
-		List<GameObject> surroundingPieces = null;
-		surroundingPieces = new List<GameObject>();
+		List<GameObject> surroundingPieces = new List<GameObject>();
 		surroundingPieces.Add(currentBombTarget);
 		int x = targetPosition[0];
 		int y = targetPosition[1];
@@ -745,12 +742,10 @@ public class PuzzleMovement : MonoBehaviour
 	{
 		if (isGameActive)
 		{
-			GameObject spawnPoints;
-			Points newPoints;
-			spawnPoints = Instantiate<GameObject>(points, new Vector3(position.x, position.y, 0), Quaternion.identity);
+			GameObject spawnPoints = Instantiate<GameObject>(points, new Vector3(position.x, position.y, 0), Quaternion.identity);
 			spawnPoints.transform.position = new Vector3(spawnPoints.transform.position.x, spawnPoints.transform.position.y, -4);
 			spawnPoints.transform.SetParent(pointsCanvas.transform);
-			newPoints = spawnPoints.GetComponent("Points") as Points;
+			Points newPoints = spawnPoints.GetComponent("Points") as Points;
 			newPoints.PositionPoints(scoreToShow);
 		}
 	}
@@ -892,9 +887,9 @@ public class PuzzleMovement : MonoBehaviour
 		// No new blocker is added once blockers, counting the new one, would be more than a
 		// quarter of the puzzle pieces. Otherwise the chance is levelNumber percent, so from level
 		// 100 on it always passes. The cube count comes from the PuzzlePiece tag at call time.
-		bool percentOfBlocks = (float)(steelCount + brickCount + brokenBrickCount + 1) / cubeCount > 0.25f;
+		bool tooManyBlockers = (float)(steelCount + brickCount + brokenBrickCount + 1) / cubeCount > 0.25f;
 		int randomNum = UnityEngine.Random.Range(0, 100);
-		if (!percentOfBlocks && randomNum < MenuAndStats.levelNumber)
+		if (!tooManyBlockers && randomNum < MenuAndStats.levelNumber)
 		{
 			// Random.Range with int bounds excludes the upper bound, so each type is picked about
 			// half the time.

@@ -14,12 +14,12 @@ public class ScaleMotor : MonoBehaviour {
 		// Only x is tested; y and z shrink by the same 0.02 steps and stop at zero if they start
 		// smaller.
 		while (gameObject.transform.localScale.x > 0.02f) {
-			float a = gameObject.transform.localScale.x - 0.02f;
-			gameObject.transform.localScale = new Vector3(a, gameObject.transform.localScale.y, gameObject.transform.localScale.z);
-			float b = Mathf.Max(0, gameObject.transform.localScale.y - 0.02f);
-			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, b, gameObject.transform.localScale.z);
-			float c = Mathf.Max(0, gameObject.transform.localScale.z - 0.02f);
-			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, c);
+			float scaleX = gameObject.transform.localScale.x - 0.02f;
+			gameObject.transform.localScale = new Vector3(scaleX, gameObject.transform.localScale.y, gameObject.transform.localScale.z);
+			float scaleY = Mathf.Max(0, gameObject.transform.localScale.y - 0.02f);
+			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, scaleY, gameObject.transform.localScale.z);
+			float scaleZ = Mathf.Max(0, gameObject.transform.localScale.z - 0.02f);
+			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, gameObject.transform.localScale.y, scaleZ);
 			yield return new WaitForSeconds(0.0001f);
 		}
 	}

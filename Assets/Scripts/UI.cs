@@ -109,7 +109,6 @@ public class UI : MonoBehaviour {
     public void LoadLevel(string level) {
         PuzzleMovement.comboCount = 1;
         MenuAndStats.levelNumber = 1;
-        MenuAndStats.levelNumber = 1;
         PuzzleMovement.currentScore = 0;
         puzzleMovementScript.levelProgressPercentage = 0;
         puzzleMovementScript.levelScore = 0;
