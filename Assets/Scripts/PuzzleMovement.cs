@@ -368,8 +368,8 @@ public class PuzzleMovement : MonoBehaviour
 				{
 					// Drag distance is normalised by screen size and converted to radians, so the
 					// same swipe fraction gives the same rotation on any resolution.
-					float rotX = (Input.touches[0].deltaPosition.x / Screen.width) * rotSpeed * Convert.ToSingle(Math.PI / 180.0) * 2.5f;
-					float rotY = (Input.touches[0].deltaPosition.y / Screen.height) * rotSpeed * Convert.ToSingle(Math.PI / 180.0) * 2.5f;
+					float rotX = (Input.touches[0].deltaPosition.x / Screen.width) * rotSpeed * Mathf.Deg2Rad * 2.5f;
+					float rotY = (Input.touches[0].deltaPosition.y / Screen.height) * rotSpeed * Mathf.Deg2Rad * 2.5f;
 					gameObject.transform.RotateAround(Vector3.up, -rotX);
 					gameObject.transform.RotateAround(Vector3.right, rotY);
 				}
@@ -422,8 +422,8 @@ public class PuzzleMovement : MonoBehaviour
 				isGameActive = true;
 				if (draggingFinger && isGameActive && !breakingPuzzle)
 				{
-					float rotX = (((Input.GetAxis("Mouse X") / Screen.width) * rotSpeed) * 10) * Convert.ToSingle(Math.PI / 180.0);
-					float rotY = (((Input.GetAxis("Mouse Y") / Screen.height) * rotSpeed) * 10) * Convert.ToSingle(Math.PI / 180.0);
+					float rotX = (((Input.GetAxis("Mouse X") / Screen.width) * rotSpeed) * 10) * Mathf.Deg2Rad;
+					float rotY = (((Input.GetAxis("Mouse Y") / Screen.height) * rotSpeed) * 10) * Mathf.Deg2Rad;
 					gameObject.transform.RotateAround(Vector3.up, -rotX);
 					gameObject.transform.RotateAround(Vector3.right, rotY);
 				}

@@ -140,6 +140,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
+		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int i) => Math.Abs(i);
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
