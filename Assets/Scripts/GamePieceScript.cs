@@ -38,12 +38,12 @@ public class GamePieceScript : MonoBehaviour {
 	public static bool scalingCube = false;
 	
 	//colors
-	public static UnityScript.Lang.Array texture0 = new int[] {1, 2, 3, 4, 5, 6};
-	public static UnityScript.Lang.Array texture1 = new int[] {2, 3, 4, 5, 6, 1};
-	public static UnityScript.Lang.Array texture2 = new int[] {3, 4, 5, 6, 1, 2};
-	public static UnityScript.Lang.Array texture3 = new int[] {4, 5, 6, 1, 2, 3};
-	public static UnityScript.Lang.Array texture4 = new int[] {5, 6, 1, 2, 3, 4};
-	public static UnityScript.Lang.Array texture5 = new int[] {6, 1, 2, 3, 4, 5};
+	public static int[] texture0 = new int[] {1, 2, 3, 4, 5, 6};
+	public static int[] texture1 = new int[] {2, 3, 4, 5, 6, 1};
+	public static int[] texture2 = new int[] {3, 4, 5, 6, 1, 2};
+	public static int[] texture3 = new int[] {4, 5, 6, 1, 2, 3};
+	public static int[] texture4 = new int[] {5, 6, 1, 2, 3, 4};
+	public static int[] texture5 = new int[] {6, 1, 2, 3, 4, 5};
 
 	//colors end
 	

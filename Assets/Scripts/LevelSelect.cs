@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class LevelSelect : MonoBehaviour {
@@ -11,7 +10,7 @@ public class LevelSelect : MonoBehaviour {
 
 	public void SetStoryLevel() {
 		// Button names are 1-based level numbers; "3" sets storyLevel 2.
-		int number = UnityBuiltins.parseInt(EventSystem.current.currentSelectedGameObject.name) - 1;
+		int number = int.Parse(EventSystem.current.currentSelectedGameObject.name) - 1;
 		print("Setting storyLevel to:" + number);
 		MenuAndStats.storyLevel = number;
 	}
@@ -19,5 +18,5 @@ public class LevelSelect : MonoBehaviour {
 	/// <summary>
 	/// Loads only if the pressed level is at most one past the displayed current level.
 	/// </summary>
-	public void LoadLevel() { if(UnityBuiltins.parseInt(EventSystem.current.currentSelectedGameObject.name) <= (UnityBuiltins.parseInt(((Text)MenuAndStats.currentLevel.GetComponent(typeof(Text))).text) + 1)) StatTrackerScript.StartStoryGame(); }
+	public void LoadLevel() { if(int.Parse(EventSystem.current.currentSelectedGameObject.name) <= (int.Parse(((Text)MenuAndStats.currentLevel.GetComponent(typeof(Text))).text) + 1)) StatTrackerScript.StartStoryGame(); }
 }
